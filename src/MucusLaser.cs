@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Vertical barrier that stretches between the surfaces found above and below it.
+/// </summary>
+public class MucusLaser : GameActor
+{
+
+	public override void Reset ()
+	{
+	}
+
+
+	protected override void Start ()
+	{
+		base.Start ();
+		RaycastHit result;
+		Physics.Raycast (transform.position, Vector3.up, out result, 500, GameManager.LAYERMASK_COLLISIONS);
+		RaycastHit result2;
+		Physics.Raycast (transform.position, Vector3.down, out result2, 500, GameManager.LAYERMASK_COLLISIONS);
+		// Resized only if both rays hit within 500 units; otherwise the authored size is kept.
+		if (result.collider && result2.collider) {
+			transform.position = result2.point;
+			// Collider is based at the floor point and spans up to the ceiling point.
+			GetComponent<BoxCollider>().size = new Vector3 (collider.bounds.size.x, result.point.y - result2.point.y, 1);
+			GetComponent<BoxCollider>().center = Vector3.up * collider.bounds.size.y / 2;
+			GetComponent<LineRenderer>().SetPosition (1, Vector3.up * collider.bounds.size.y);
+		}
+	}
+
+	void OnTriggerEnter (Collider col)
+	{
+		if (col.GetComponent<Mucus>()) {
+			col.GetComponent<Mucus>().Desapear ();
+		}
+	}
+
+	protected virtual void OnDrawGizmos ()
+	{
+		Gizmos.DrawIcon (transform.position, "ManagerIcon.png");
+	}
+}
