@@ -84,7 +84,7 @@ public class Essence : GameActor
 		Destroy (gameObject);
 	}
 
-	public static void AddExplosion (int count, Transform source, bool autoCollect, int angle)
+	public static void AddExplosion (int count, Transform source, bool autoCollect = false, int angle = 360)
 	{
 		Essence e;
 		// A count of zero spawns a single alternate prefab instead of nothing.

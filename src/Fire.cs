@@ -10,7 +10,7 @@ public class Fire : GameActor
 	/// <summary>
 	/// Sticky is the paint that does not extinguish fire.
 	/// </summary>
-	public const PaintBullet.PaintType FlammablePaint = PaintBullet.PaintType.Sticky;
+	public const PaintBullet.PaintType FlammablePaint = PaintBullet.PaintType.StickyPaint;
 	public const float LightOnDistance = 1f;
 	private Vector3 previousPos;
 	private RaycastHit hitInfos;
@@ -84,7 +84,7 @@ public class Fire : GameActor
 
 	private void OnTriggerEnter(Collider col)
 	{
-		if (base.particleSystem.enableEmission && col.tag == "PaintBullet" && col.GetComponent<PaintBullet>().BulletPaintType != PaintBullet.PaintType.Sticky)
+		if (base.particleSystem.enableEmission && col.tag == "PaintBullet" && col.GetComponent<PaintBullet>().BulletPaintType != PaintBullet.PaintType.StickyPaint)
 		{
 			this.Stop();
 		}

@@ -805,9 +805,9 @@ public class GameManager : MonoBehaviour
 			}
 		}
 
-		// When nothing passes the threshold, or there are no overlaps or overlays, NoPaint is
+		// When nothing passes the threshold, or there are no overlaps or overlays, None is
 		// returned.
-		return bloodPixelCount > gameData.DetectionMinPxelCount ? PaintBullet.PaintType.Blood : PaintBullet.PaintType.NoPaint;
+		return bloodPixelCount > gameData.DetectionMinPxelCount ? PaintBullet.PaintType.Blood : PaintBullet.PaintType.None;
 	}
 
 	public void CreatePaintExplosion(int dropCount, float minSpeed, float maxSpeed, PaintBullet.PaintType paintType, GameObject source, Vector3 position)

@@ -17,6 +17,7 @@ public class PaintBullet : Projectile
 		AntiWater,
 		Blood,
 		None,
+		Lava,
 	}
 
 	private float elapsedTime = 0;
