@@ -63,8 +63,8 @@ public class LevelEnd : MonoBehaviour {
 			availableSlots.Add ((float)i);
 		}
 
-		// No next level after level 5, so its button is hidden.
-		if (PlayerPrefs.GetString ("PrevLevel") == "5") {
+		// No next level after the last level, so its button is hidden.
+		if (PlayerPrefs.GetString ("PrevLevel") == (Application.levelCount - 1) + "") {
 			next.SetActive(false);
 		}
 		GameManager.Instance.gameData.scoreStyle.normal.textColor = Color.white;

@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		static readonly List<Action> scenes = new List<Action>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		static bool building, inFrame;
+		static bool building, waking, inFrame;
 		internal static int loadRequest = -1;
 
 		internal static int SceneCount { get { return scenes.Count; } }
@@ -48,8 +48,16 @@ namespace UnityEngine
 			{
 				building = false;
 			}
-			foreach (GameObject go in objects.ToArray())
-				Wake(go, false);
+			waking = true;
+			try
+			{
+				foreach (GameObject go in objects.ToArray())
+					Wake(go, false);
+			}
+			finally
+			{
+				waking = false;
+			}
 			if (SceneLoaded != null)
 				SceneLoaded(index);
 		}
@@ -100,7 +108,7 @@ namespace UnityEngine
 			objects.Clear();
 			scenes.Clear();
 			pendingDestroys.Clear();
-			building = inFrame = Quit = false;
+			building = waking = inFrame = Quit = false;
 			loadRequest = -1;
 			Application.loadedLevel = 0;
 			Time.Reset();
@@ -150,7 +158,7 @@ namespace UnityEngine
 		// A new object, or a copied hierarchy: a scene object when made during a scene's build or a frame, else an asset.
 		internal static void Created(GameObject root)
 		{
-			bool scene = building || inFrame;
+			bool scene = building || waking || inFrame;
 			Register(root, scene);
 			if (scene && !building)
 				Wake(root, true);
