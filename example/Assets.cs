@@ -207,7 +207,8 @@ public static class Assets
 		Build.SpriteOf(go, 0.5f, 0.5f);
 		go.AddComponent<TrailRenderer>();
 		Build.Sphere(go, 0.25f, true);
-		go.AddComponent<PaintBullet>();
+		// Shots fly straight; explosions and spawner drops turn gravity on
+		go.AddComponent<PaintBullet>().useGravity = false;
 		return go;
 	}
 

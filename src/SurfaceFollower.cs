@@ -146,6 +146,8 @@ public class SurfaceFollower : GameActor {
         base.Start();
         hitObject = new GameObject("FollowerHit");
         initialPosition = transform.position;
+        initialDirection = direction;
+        initialAnchor = anchor;
 
     }
 
