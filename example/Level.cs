@@ -15,6 +15,9 @@ public static class Level
 	// The player's collider that the level's GenericTriggers list (not its capsule)
 	public static Collider PlayerSphere;
 
+	// The top of the levels
+	const float Top = 40f;
+
 	static GameObject gun;
 	static AudioClip music, musicLayer;
 
@@ -42,8 +45,9 @@ public static class Level
 	///   reward trigger 126, 14 and its platform 126, 30 (comes down to 126, 8 when the reward
 	///   star reaches the trigger); bouncy chest 138; victim 143 (reward trigger); checkpoint 152;
 	///   Machinery x 150..370; checkpoint 372; victim 381; ledge 398 (x 394..402, y 8..10)
-	///   with the NextLevel zone on it (398, 12); Exit 420; right wall 428 (x 426..430).
-	///   Camera zones: x -20..150 and 370..430 (right edge kept at 430).
+	///   with the NextLevel zone on it (x 396..400, from y 10.5 up); Exit 420; right wall 428
+	///   (x 426..430). Camera zones: x -20..150 and 370..430 (right edge kept at 430).
+	///   The checkpoints', chests', Exit's and NextLevel's zones reach up to the top (y 40).
 	/// </summary>
 	public static void First()
 	{
@@ -84,7 +88,7 @@ public static class Level
 		Checkpoint end = Checkpoint(372f, null);
 		Victim third = Victim(381f, false, null);
 		Block("Ledge", 398f, 9f, 8f, 2f, "Basic");
-		Zone("NextLevel", 398f, 12f, 4f, 3f).AddComponent<NextLevel>();
+		Cased("NextLevel", 398f, 10.5f, 4f).AddComponent<NextLevel>();
 		Exit(420f);
 
 		manager.checkPoints = new Checkpoint[] { start, middle, end };
@@ -161,6 +165,21 @@ public static class Level
 	}
 
 	/// <summary>
+	/// A zone that acts on whatever enters it (a checkpoint, a chest, an exit), from y0 up to the
+	/// top of the level, in a crossable casing: the player walks and jumps through it, but stars,
+	/// which are solid, are kept out of it, as Unity's layer collision matrix would keep them.
+	/// </summary>
+	static GameObject Cased(string name, float x, float y0, float width)
+	{
+		GameObject go = Zone(name, x, (y0 + Top) / 2f, width, Top - y0);
+		GameObject casing = Build.Child(go, "Casing", Vector3.zero);
+		casing.layer = LayerMask.NameToLayer("CrossableCols");
+		casing.tag = "Wood";
+		Build.Box(casing, width + 0.1f, Top - y0 + 0.1f, false);
+		return go;
+	}
+
+	/// <summary>
 	/// The player, its feet at x, y: a trigger capsule with a kinematic body, the sauce machine,
 	/// the three pose sprites (each with its GunPivot, their animation events sent on to the
 	/// player), and the PlayerSphere that GenericTriggers list. The sphere has its own body, so
@@ -213,12 +232,11 @@ public static class Level
 	}
 
 	/// <summary>
-	/// A checkpoint at x: its zone from just over the ground (so stars sliding on the ground pass
-	/// under it), and the flag it raises.
+	/// A checkpoint at x and the flag it raises.
 	/// </summary>
 	static Checkpoint Checkpoint(float x, string message)
 	{
-		GameObject go = Zone("Checkpoint", x, 2.8f, 4f, 4f);
+		GameObject go = Cased("Checkpoint", x, 0.8f, 4f);
 		Checkpoint checkpoint = go.AddComponent<Checkpoint>();
 		checkpoint.noReset = new GameActor[0];
 		if (message != null)
@@ -231,12 +249,12 @@ public static class Level
 	/// </summary>
 	static void Chest(float x, TriggerNewPower.PaintPower power)
 	{
-		GameObject go = Zone(power + "Chest", x, 2.8f, 3f, 4f);
+		GameObject go = Cased(power + "Chest", x, 0.8f, 3f);
 		TriggerNewPower chest = go.AddComponent<TriggerNewPower>();
 		chest.power = power;
 		chest.visual = false;
 		chest.noReset = new GameActor[0];
-		GameObject box = Build.Child(go, "Chest", new Vector3(0f, -2.3f, 0f));
+		GameObject box = Build.Child(go, "Chest", new Vector3(0f, 0.5f - go.transform.position.y, 0f));
 		Build.SpriteOf(box, 2f, 1f);
 		Build.Anim(box, "Closed", Build.Clip("Closed", 1f, true), Build.Clip("ChestOpen_" + power, 1f, false),
 			Build.Clip("ChestOpen_" + power + "Keyboard", 1f, false));
@@ -371,6 +389,6 @@ public static class Level
 
 	static void Exit(float x)
 	{
-		Zone("Exit", x, 2.8f, 4f, 4f).AddComponent<Exit>();
+		Cased("Exit", x, 0.8f, 4f).AddComponent<Exit>();
 	}
 }

@@ -23,12 +23,15 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The world axis-aligned box of the shape, through the transform chain.
+		/// The world axis-aligned box of the shape, through the transform chain; empty, as in Unity,
+		/// when the collider is disabled or its object inactive.
 		/// </summary>
 		public Bounds bounds
 		{
 			get
 			{
+				if (!enabled || !gameObject.activeInHierarchy)
+					return new Bounds();
 				if (!ChainUnchanged())
 				{
 					cachedBounds = WorldBounds(transform.localToWorldMatrix);
