@@ -104,6 +104,8 @@ public class Goombase : GameActor
 				// Death turns off physics, collision, animation and rendering, but the object
 				// stays active so Reset can bring it back.
 				rigidbody.Sleep();
+				// The blood bursts from the collider's centre, read before it is disabled.
+				GameManager.Instance.CreatePaintExplosion(40, 20, 50, PaintBullet.PaintType.Blood, gameObject, collider.bounds.center);
 				collider.enabled = false;
 				GetComponent<Animator>().enabled = false;
 				
@@ -112,8 +114,6 @@ public class Goombase : GameActor
 					Essence.AddExplosion(10, transform);
 				
 				renderer.enabled = false;
-				
-				GameManager.Instance.CreatePaintExplosion(40, 20, 50, PaintBullet.PaintType.Blood, gameObject, collider.bounds.center);
 
 				GD.FeedbackData.BulbExplode.Play(transform.position, transform);
 				
