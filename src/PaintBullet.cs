@@ -131,7 +131,6 @@ public class PaintBullet : Projectile
 					if (BulletPaintType == PaintType.Water)
 						GameManager.Instance.PaintWaterRadius (transform.position, true);
 					else {
-						GameManager.Instance.PaintSpot (transform.position, BulletPaintType);
 						// Blood only paints while the player is dead or on an unpainted spot, so
 						// it never overwrites existing paint during play.
 						if (bulletPaintType != PaintType.Blood || PlayerController.Instance.State == PlayerController.PlayerState.Dead || GameManager.Instance.GetPaintType(transform.position, 0.5f, 0.5f) == PaintType.None)
