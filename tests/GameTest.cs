@@ -38,6 +38,14 @@ public abstract class GameTest
 		Engine.Frame();
 	}
 
+	// A button held down for a number of frames, then released
+	protected static void Hold(string button, int frames)
+	{
+		Engine.SetButton(button, true);
+		Frames(frames);
+		Engine.SetButton(button, false);
+	}
+
 	protected static void PressKey(KeyCode key)
 	{
 		Engine.SetKey(key, true);

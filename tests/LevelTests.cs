@@ -23,13 +23,6 @@ public abstract class LevelTest : GameTest
 		Hold("KeyboardRight", frames);
 	}
 
-	protected static void Hold(string button, int frames)
-	{
-		Engine.SetButton(button, true);
-		Frames(frames);
-		Engine.SetButton(button, false);
-	}
-
 	// The water chest, then a water shot up at the bulb: its core hands the hit to the bulb
 	protected static void ShootBulb()
 	{

@@ -34,13 +34,6 @@ public class MachineryTests : GameTest
 		Player.TheSauceMachine.bouncyPaint = true;
 	}
 
-	static void Hold(string button, int frames)
-	{
-		Engine.SetButton(button, true);
-		Frames(frames);
-		Engine.SetButton(button, false);
-	}
-
 	// Keyboard mode: the mouse over a point of the world
 	static void AimAt(Vector3 point)
 	{
