@@ -11,11 +11,6 @@ namespace UnityEngine
 
 		public float xMin { get { return x; } }
 		public float yMin { get { return y; } }
-		public float xMax { get { return x + width; } }
-		public float yMax { get { return y + height; } }
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-
-		public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
 
 		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.#}, {1:0.#}, {2:0.#}, {3:0.#})", x, y, width, height); }
 	}
@@ -49,14 +44,6 @@ namespace UnityEngine
 			Vector3 a = min, b = max, c = o.min, d = o.max;
 			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
 		}
-
-		public void Encapsulate(Vector3 p)
-		{
-			Vector3 a = min, b = max;
-			SetMinMax(new Vector3(Math.Min(a.x, p.x), Math.Min(a.y, p.y), Math.Min(a.z, p.z)), new Vector3(Math.Max(b.x, p.x), Math.Max(b.y, p.y), Math.Max(b.z, p.z)));
-		}
-
-		public void Expand(float amount) { m_extents += Vector3.one * (amount * 0.5f); }
 
 		public override string ToString() { return "Center: " + m_center + ", Extents: " + m_extents; }
 	}

@@ -29,10 +29,6 @@ namespace UnityEngine
 		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
 		public static float Pow(float v, float p) { return (float)Math.Pow(v, p); }
 		public static float Round(float v) { return (float)Math.Round(v); }
-		public static int RoundToInt(float v) { return (int)Math.Round(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
 		public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
-		public static bool Approximately(float a, float b) { return Math.Abs(a - b) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-6f); }
 	}
 }

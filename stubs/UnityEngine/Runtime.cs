@@ -10,10 +10,8 @@ namespace UnityEngine
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
 		public static float fixedDeltaTime { get { return Engine.FrameTime * m_timeScale; } }
 		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get; private set; }
 
 		public static float timeScale
 		{
@@ -27,14 +25,12 @@ namespace UnityEngine
 			deltaTime = Engine.FrameTime * m_timeScale;
 			time += deltaTime;
 			realtimeSinceStartup += Engine.FrameTime;
-			frameCount++;
 		}
 
 		internal static void Reset()
 		{
 			m_timeScale = 1f;
 			time = deltaTime = realtimeSinceStartup = 0f;
-			frameCount = 0;
 		}
 	}
 
@@ -52,7 +48,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 
 		// editor only: nothing is drawn
@@ -60,8 +55,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 	}
 
 	public static class Random
@@ -96,13 +89,6 @@ namespace UnityEngine
 				return i;
 			i = Array.IndexOf(user, name);
 			return i >= 0 ? 8 + i : -1;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer >= 0 && layer < builtIn.Length)
-				return builtIn[layer] ?? "";
-			return layer >= 8 && layer - 8 < user.Length ? user[layer - 8] : "";
 		}
 
 		public static implicit operator int(LayerMask m) { return m.value; }
