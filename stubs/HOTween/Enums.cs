@@ -13,8 +13,6 @@ namespace Holoville.HOTween
 	public enum UpdateType
 	{
 		Update,
-		LateUpdate,
-		FixedUpdate,
 		TimeScaleIndependentUpdate	// ignores Time.timeScale
 	}
 
@@ -25,22 +23,12 @@ namespace Holoville.HOTween
 		Normal
 	}
 
-	/// <summary>
-	/// Easing curves. After Linear they come in families of three (In, Out, InOut); EaseCurve
-	/// relies on this order.
-	/// </summary>
+	/// <summary>The easing curves the game and its scenes use.</summary>
 	public enum EaseType
 	{
 		Linear,
-		EaseInSine, EaseOutSine, EaseInOutSine,
-		EaseInQuad, EaseOutQuad, EaseInOutQuad,
-		EaseInCubic, EaseOutCubic, EaseInOutCubic,
-		EaseInQuart, EaseOutQuart, EaseInOutQuart,
-		EaseInQuint, EaseOutQuint, EaseInOutQuint,
-		EaseInExpo, EaseOutExpo, EaseInOutExpo,
-		EaseInCirc, EaseOutCirc, EaseInOutCirc,
-		EaseInElastic, EaseOutElastic, EaseInOutElastic,
-		EaseInBack, EaseOutBack, EaseInOutBack,
-		EaseInBounce, EaseOutBounce, EaseInOutBounce
+		EaseOutQuad,
+		EaseInOutQuad,
+		EaseInOutElastic
 	}
 }

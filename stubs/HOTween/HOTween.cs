@@ -38,13 +38,6 @@ namespace Holoville.HOTween
 			return tweens.Count;
 		}
 
-		/// <summary>Kills every tween.</summary>
-		public static void Kill()
-		{
-			foreach (Tweener tweener in tweens.ToArray())
-				Remove(tweener);
-		}
-
 		internal static void Add(Tweener tweener)
 		{
 			Hook();

@@ -43,11 +43,6 @@ namespace Holoville.HOTween
 			return this;
 		}
 
-		public TweenParms Loops(int loops)
-		{
-			return Loops(loops, loopType);
-		}
-
 		/// <summary>Number of cycles; -1 loops forever.</summary>
 		public TweenParms Loops(int loops, LoopType loopType)
 		{

@@ -43,14 +43,12 @@ namespace Holoville.HOTween
 			started = paused = complete = killed = false;
 		}
 
-		public object target { get { return tweenTarget; } }
 		/// <summary>One cycle's duration.</summary>
 		public float duration { get { return cycleDuration; } }
 		/// <summary>All cycles' duration; infinite when looping forever.</summary>
 		public float fullDuration { get { return loopCount < 0 ? float.PositiveInfinity : cycleDuration * loopCount; } }
 		/// <summary>-1 when looping forever.</summary>
 		public int loops { get { return loopCount; } }
-		public float fullElapsed { get { return position; } }
 		public bool isPaused { get { return paused; } }
 		public bool isComplete { get { return complete; } }
 
@@ -109,11 +107,6 @@ namespace Holoville.HOTween
 		{
 			GoTo(time);
 			Play();
-		}
-
-		public void Kill()
-		{
-			HOTween.Remove(this);
 		}
 
 		/// <summary>Same target, new properties and settings; starts over at once, taking new start values.</summary>

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public enum TransparencySortMode
 	{
-		Default,
-		Perspective,
 		Orthographic
 	}
 

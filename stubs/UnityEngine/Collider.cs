@@ -145,10 +145,6 @@ namespace UnityEngine
 		int m_direction = 1;
 
 		public Vector3 center { get { return m_center; } set { m_center = value; ShapeChanged(); } }
-		public float radius { get { return m_radius; } set { m_radius = value; ShapeChanged(); } }
-		public float height { get { return m_height; } set { m_height = value; ShapeChanged(); } }
-		/// <summary>0, 1, 2: the capsule's length along local x, y or z.</summary>
-		public int direction { get { return m_direction; } set { m_direction = value; ShapeChanged(); } }
 
 		internal override Bounds WorldBounds(Matrix4x4 m)
 		{

@@ -25,11 +25,6 @@ namespace UnityEngine
 		public GUIContent()
 		{
 		}
-
-		public GUIContent(string text)
-		{
-			this.text = text;
-		}
 	}
 
 	public static class GUI

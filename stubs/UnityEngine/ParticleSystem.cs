@@ -15,11 +15,6 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		bool playing;
 
-		public bool isPlaying
-		{
-			get { return playing; }
-		}
-
 		public void Play()
 		{
 			playing = true;

@@ -15,13 +15,10 @@ namespace Holoville.HOTween.Core
 		readonly FieldInfo field;
 		readonly TweenPlugin plugin;
 
-		public readonly string name;
-
 		/// <summary>Finds the member on the target's class or a base class, public or not.</summary>
 		internal TweenProperty(object target, string name, TweenPlugin plugin)
 		{
 			this.target = target;
-			this.name = name;
 			this.plugin = plugin;
 			for (Type type = target.GetType(); type != null && property == null && field == null; type = type.BaseType)
 			{

@@ -10,10 +10,6 @@ namespace Holoville.HOTween.Plugins
 		Quaternion start;
 		Vector3 startEuler;
 
-		public PlugQuaternion(Vector3 endEuler) : this(endEuler, false)
-		{
-		}
-
 		/// <summary>Relative: turns by endEuler from the start rotation (start * Euler(endEuler)).</summary>
 		public PlugQuaternion(Vector3 endEuler, bool isRelative) : base(endEuler, isRelative)
 		{
