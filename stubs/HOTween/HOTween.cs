@@ -9,15 +9,9 @@ namespace Holoville.HOTween
 	{
 		static readonly List<Tweener> tweens = new List<Tweener>();
 
+		// Step runs once a frame, after Update; the engine keeps its subscribers across resets
 		static HOTween()
 		{
-			Hook();
-		}
-
-		/// <summary>Subscribes Step once to the frame loop (again if the engine dropped its subscribers).</summary>
-		static void Hook()
-		{
-			Engine.TweenStep -= Step;
 			Engine.TweenStep += Step;
 		}
 
@@ -40,7 +34,6 @@ namespace Holoville.HOTween
 
 		internal static void Add(Tweener tweener)
 		{
-			Hook();
 			tweener.killed = false;
 			if (!tweens.Contains(tweener))
 				tweens.Add(tweener);
