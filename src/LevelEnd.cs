@@ -82,15 +82,15 @@ public class LevelEnd : MonoBehaviour {
 		}
 
 		// Going on needs at least one victim in the saved string.
-		if(victims.Length > 1 && (GameManager.Instance.gameData.KeyboardMode ? Input.GetButton("X") : Input.GetButton("A"))){
+		if(victims.Length > 1 && (GameManager.Instance.gameData.KeyboardMode ? Input.GetButtonDown("X") : Input.GetButtonDown("A"))){
 			loading = 1;
 			title.text = "LOADING";
 			Destroy(toHide);
-		}else if (Input.GetButton ("B")) {
+		}else if (Input.GetButtonDown ("B")) {
 			loading = -1;
 			title.text = "LOADING";
 			Destroy(toHide);
-		} else if (Input.GetButton ("Y") || Input.GetKeyDown (KeyCode.Escape)) {
+		} else if (Input.GetButtonDown ("Y") || Input.GetKeyDown (KeyCode.Escape)) {
 			GameManager.Instance.GoToSelectionMenu();
 			return;
 		}

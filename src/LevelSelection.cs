@@ -164,7 +164,7 @@ public class LevelSelection : MonoBehaviour
 		if (Input.GetKey (KeyCode.LeftShift) && Input.GetKeyDown (KeyCode.Delete))
 			ResetScore ();
 		
-		if (Input.GetButton ("A") || Input.GetButton ("Start")) // EnterLevel
+		if (Input.GetButtonDown ("A") || Input.GetButtonDown ("Start")) // EnterLevel
 		{
 			loading = true;
 			levelTxt.text = "LOADING";
@@ -172,7 +172,7 @@ public class LevelSelection : MonoBehaviour
 			return;
 		}
 		
-		if (Input.GetButton ("Y") || Input.GetKeyDown (KeyCode.Escape)) // Exit
+		if (Input.GetButtonDown ("Y") || Input.GetKeyDown (KeyCode.Escape)) // Exit
 		{
 			PlayerPrefs.SetString ("PrevLevel", string.Empty);
 			Application.Quit ();

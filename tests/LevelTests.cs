@@ -162,8 +162,13 @@ public class LevelTests : LevelTest
 		Load(3);
 		Frames(100);
 		int stars = Score();
+		// A jump held into the Exit does not go on past the level end
+		Engine.SetJoysticks(1);
+		Engine.SetButton("A", true);
 		WalkFrom(416f, 10);
+		Frames(30);
 		Assert.Equal(1, Application.loadedLevel);
+		Engine.SetButton("A", false);
 		Assert.Equal("3", PlayerPrefs.GetString("PrevLevel"));
 		Assert.Equal("4", PlayerPrefs.GetString("NextLevel"));
 		Assert.Equal("n_n_n_", PlayerPrefs.GetString("3"));
@@ -298,8 +303,9 @@ public class CheatTests : LevelTest
 		Engine.SetButton("KeyboardRight", false);
 
 		Press("Start");
-		Press("Y", 1);
+		Press("Y", 5);
 		Assert.Equal(2, Application.loadedLevel);
+		Assert.False(Engine.Quit);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("3", PlayerPrefs.GetString("PrevLevel"));
 	}
