@@ -279,9 +279,10 @@ public class Goombase : GameActor
 
 			if (onWall != 0)
 			{
-				// An unpainted wall makes the enemy stick to it. A kinematic body is skipped,
+				// An unpainted wall makes the enemy stick to it, unless it is shaking free of it:
+				// then it is pushed off, as from a painted wall. A kinematic body is skipped,
 				// which also stops it from sticking again.
-				if (paintWall == PaintBullet.PaintType.None)
+				if (paintWall == PaintBullet.PaintType.None && currentState != State.Shaking)
 				{
 					if (!rigidbody.isKinematic)
 					{
@@ -301,6 +302,8 @@ public class Goombase : GameActor
 					transform.position = hit.point + new Vector3(onWall * collider.bounds.extents.x, -collider.bounds.extents.y, 0);
 
 					rigidbody.velocity = new Vector3(bounceImpulse.x * onWall, rigidbody.velocity.y, 0);
+					// Cleared, as for bouncy ground, so charging speed does not replace the bounce.
+					onGround = false;
 					
 					PlayPaintParticles(hit.point, paintWall);
 				}

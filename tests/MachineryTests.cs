@@ -124,6 +124,32 @@ public class MachineryTests : GameTest
 		Assert.Equal(Goombase.State.StuckOnWall, goombase.CurrentState);
 		Assert.Equal("Fence", goombase.transform.parent.name);
 		Assert.False(Dead);
+
+		// Water frees it: it shakes off the fence, then aims again
+		Press("X");
+		Frames(20);
+		Assert.Equal(Goombase.State.Shaking, goombase.CurrentState);
+		Assert.Null(goombase.transform.parent);
+		Frames(35);
+		Assert.Equal(Goombase.State.Aiming, goombase.CurrentState);
+		Assert.True(At("Goombase").x > 163f);
+
+		// Painted bouncy, the fence throws it back each time it charges into it
+		Press("Back");
+		Frames(52);
+		Place(157f);
+		Frames(28);
+		Press("Y");
+		Frames(175);
+		Assert.Equal(Goombase.State.Charging, goombase.CurrentState);
+		float[] xs = new float[6];
+		for (int i = 0; i < xs.Length; i++)
+		{
+			Frames(1);
+			xs[i] = At("Goombase").x;
+		}
+		Assert.Contains(xs, x => x > 162f);
+		Assert.Contains(xs, x => x < 162f);
 	}
 
 	[Fact]
