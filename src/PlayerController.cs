@@ -698,6 +698,9 @@ public class PlayerController : GameActor
 				{
 					PlayMucusParticles();
 					currentMucus = null;
+					// Swimming ends here too when the player leaves other than by a jump.
+					if(State == PlayerState.Swimming)
+						State = PlayerState.Falling;
 				}
 			}
 		}

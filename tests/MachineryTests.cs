@@ -374,6 +374,12 @@ public class MachineryTests : GameTest
 		Place(279.5f);
 		Frames(2);
 		Assert.Equal(PlayerController.PlayerState.Swimming, Player.State);
+		// Swimming out of the pool's side, the player falls to the ground and runs again
+		Place(275.8f);
+		Hold("KeyboardLeft", 36);
+		Assert.Equal(PlayerController.PlayerState.Falling, Player.State);
+		Frames(20);
+		Assert.Equal(PlayerController.PlayerState.Grounded, Player.State);
 	}
 
 	[Fact]
