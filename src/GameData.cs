@@ -94,8 +94,8 @@ public class GameData : ScriptableObject
 
 	// Geysers
 	public float GeyserMaxHeight = 50;
-	public float GeyserYLimitTop = -1;
-	public float GeyserYLimitBottom = -3;
+	public float GeyserYLimitTop = -3;
+	public float GeyserYLimitBottom = -5;
 
 	// Mucus
 	public float MucusBounceMaxSpeed = 5;

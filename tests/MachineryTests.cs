@@ -445,10 +445,15 @@ public class MachineryTests : GameTest
 		Assert.Contains("collider on", Engine.ObjectsText("WaterTrunc"));
 		Assert.Equal(PaintBullet.PaintType.None, PaintAt(316.6f, 0f));
 		Engine.SetAxis("LeftStick_Horizontal", 1f);
-		Frames(20);
+		Frames(14);
 		Engine.SetAxis("LeftStick_Horizontal", 0f);
+		Frames(6);
 		Assert.Equal(PlayerController.PlayerState.OnGeyser, Player.State);
 		Assert.True(Player.transform.position.y > 5f);
+		// The first climb stops at the summit, where the player bobs
+		Frames(40);
+		Assert.Equal(PlayerController.PlayerState.OnGeyser, Player.State);
+		Assert.InRange(Player.transform.position.y, 7.5f, 9.5f);
 	}
 
 	[Fact]
