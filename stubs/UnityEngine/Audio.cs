@@ -155,7 +155,8 @@ namespace UnityEngine
 		{
 			return "AudioSource" + (enabled ? "" : " off") + " clip=" + (clip != null ? clip.name : "none")
 				+ " volume=" + RenderText.Number(volume) + " pitch=" + RenderText.Number(pitch)
-				+ (loop ? " loop" : "") + (isPlaying ? " playing" : paused ? " paused" : " stopped");
+				+ (loop ? " loop" : "") + (isPlaying ? " playing" : paused ? " paused" : " stopped")
+				+ (priority != 128 ? " priority=" + priority : "");
 		}
 	}
 }

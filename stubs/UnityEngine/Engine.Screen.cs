@@ -9,7 +9,8 @@ namespace UnityEngine
 	{
 		/// <summary>
 		/// The last frame's OnGUI draws, one a line (kind, rect, text or texture, colour, font size),
-		/// then the text of every active TextMesh whose renderer is on.
+		/// then the text of every active TextMesh whose renderer is on, then the cursor when hidden
+		/// and the listener's volume when not full.
 		/// </summary>
 		public static string ScreenText()
 		{
@@ -39,6 +40,14 @@ namespace UnityEngine
 					sb.Append(" size=").Append(t.fontSize);
 				}
 				sb.Append('\n');
+			}
+			if (!Screen.showCursor)
+			{
+				sb.Append("Cursor off\n");
+			}
+			if (AudioListener.volume != 1f)
+			{
+				sb.Append("AudioListener volume=").Append(RenderText.Number(AudioListener.volume)).Append('\n');
 			}
 			return sb.ToString();
 		}

@@ -132,7 +132,10 @@ namespace UnityEngine
 			{
 				if (go.destroyed || !go.activeInHierarchy || !go.name.StartsWith(prefix ?? ""))
 					continue;
-				sb.Append(go.name).Append(' ').Append(go.transform.position).Append(" tag=").Append(go.tag).Append(" layer=").Append(go.layer);
+				sb.Append(go.name).Append(' ').Append(go.transform.position);
+				if (go.transform.rotation != Quaternion.identity)
+					sb.Append(" rotation=").Append(go.transform.rotation.eulerAngles);
+				sb.Append(" tag=").Append(go.tag).Append(" layer=").Append(go.layer);
 				foreach (Component c in go.components)
 				{
 					string state = c is Collider ? "collider " + (((Collider)c).enabled ? "on" : "off") : c.State();

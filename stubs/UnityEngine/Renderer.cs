@@ -77,6 +77,14 @@ namespace UnityEngine
 			{
 				s += " material=" + m.color;
 			}
+			if (sortingLayerName != "Default")
+			{
+				s += " sortingLayer=" + sortingLayerName;
+			}
+			if (sortingOrder != 0)
+			{
+				s += " sortingOrder=" + sortingOrder;
+			}
 			return s;
 		}
 
