@@ -78,6 +78,8 @@ public static class Assets
 		GD.PrefabCollectabe = Star("Star", 1, 0.3f);
 		GD.PrefabCollectabeFat = Star("FatStar", 10, 0.5f);
 		GD.PrefabReticule = Animated("Reticule", 1.5f, 1.5f, Build.Clip("TargetOn", 0.3f, false));
+		// Hidden until the aim assist locks a target, as it leaves it
+		GD.PrefabReticule.renderer.enabled = false;
 		GD.PlayerTrail = Build.Obj("PlayerTrail", Vector3.zero, null, typeof(TrailRenderer));
 		Build.Anim(GD.PlayerTrail, "Idle", Build.Clip("Idle", 1f, true), Build.Clip("Jump", 0.5f, false), Build.Clip("JumpSmall", 0.3f, false));
 		GD.PrefabKillTileBorder = Build.Obj("KillTileBorder", Vector3.zero, null);

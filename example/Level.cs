@@ -45,8 +45,11 @@ public static class Level
 	///   reward trigger 126, 14 and its platform 126, 30 (comes down to 126, 8 when the reward
 	///   star reaches the trigger); bouncy chest 138; victim 143 (reward trigger); checkpoint 152;
 	///   Machinery x 150..370; checkpoint 372; victim 381; ledge 398 (x 394..402, y 8..10)
-	///   with the NextLevel zone on it (x 396..400, from y 10.5 up); Exit 420; right wall 428
-	///   (x 426..430). Camera zones: x -20..150 and 370..430 (right edge kept at 430).
+	///   with the NextLevel zone on it (x 396..400, from y 10.5 up); anti-water PaintCanon
+	///   409, 9 (ceiling y 10..12) sweeping from 414, 0 to 404, 0; Exit 420; right wall 428
+	///   (x 426..430).
+	///   Camera zones: x -20..150 and 352..430 (right edge kept at 430), the latter over the
+	///   machinery's BugZone too, where it outranks the machinery's zone.
 	///   The checkpoints', chests', Exit's and NextLevel's zones reach up to the top (y 40).
 	/// </summary>
 	public static void First()
@@ -60,7 +63,7 @@ public static class Level
 		Player(2f, 0f);
 		Camera(2f);
 		CameraZone(-20f, 150f, false);
-		CameraZone(370f, 430f, true);
+		CameraZone(352f, 430f, true);
 
 		Checkpoint start = Checkpoint(2f, "PAINT YOUR WAY OUT !");
 		Tutorial(8f);
@@ -89,6 +92,7 @@ public static class Level
 		Victim third = Victim(381f, false, null);
 		Block("Ledge", 398f, 9f, 8f, 2f, "Basic");
 		Cased("NextLevel", 398f, 10.5f, 4f).AddComponent<NextLevel>();
+		Machinery.PaintCanon(409f, 9f, PaintBullet.PaintType.AntiWater);
 		Exit(420f);
 
 		manager.checkPoints = new Checkpoint[] { start, middle, end };
@@ -220,13 +224,14 @@ public static class Level
 
 	/// <summary>
 	/// A camera zone over x0..x1 and the whole height, a little closer and looking a little up;
-	/// the end zone keeps the camera's right edge at the level's end.
+	/// the end zone keeps the camera's right edge at the level's end, and outranks a zone it
+	/// overlaps, standing farther back and looking ahead and higher.
 	/// </summary>
 	static void CameraZone(float x0, float x1, bool end)
 	{
 		CameraZone zone = Zone("CameraZone", (x0 + x1) / 2f, 10f, x1 - x0, 60f).AddComponent<CameraZone>();
-		zone.distance = 18f;
-		zone.offset = new Vector2(0f, 3f);
+		zone.distance = end ? 22f : 18f;
+		zone.offset = end ? new Vector2(2f, 5f) : new Vector2(0f, 3f);
 		zone.rightConstraint = end;
 		zone.priority = end ? 1 : 0;
 	}
@@ -355,7 +360,6 @@ public static class Level
 	static void MovingPlatform(float x, float y, float distance)
 	{
 		GameObject go = Block("MovingPlatform", x, y, 6f, 1f, "Basic");
-		go.AddComponent<FastMovingObject>();
 		go.AddComponent<HOTweenComponent>().tweenDatas.Add(new HOTweenComponent.TweenData
 		{
 			endValue = new Vector3(distance, 0f, 0f), isRelative = true, duration = 2f, loops = -1,

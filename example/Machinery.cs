@@ -54,10 +54,11 @@ public static class Machinery
 	///   PaintSpawner 319..329, 5 under a ceiling x 318..330, y 6..8;
 	///   canon switch 332 (x 330..334); PaintCanon 338, 9 (ceiling y 10..12) sweeping from 343, 0
 	///   to 333, 0;
-	///   Moulin 346, 5 and its lift 350, 0.5 (rises by 6 as the wheel turns);
+	///   Moulin 346, 5 and its lift 350, 0.5 (crossable, rises by 6 as the wheel turns);
 	///   BugZone x 352..369 (y 0..12), its sleep zone 355, 1 (x 354..356, y 0..2) and its
 	///   BugSpawner 366, 7.
-	///   A camera zone over x 150..370.
+	///   A camera zone over x 150..370; the level's end zone, of higher priority, overlaps it
+	///   from x 352.
 	/// </summary>
 	public static void Build()
 	{
@@ -93,7 +94,7 @@ public static class Machinery
 		Switch("GeyserSwitch", 311f, 0f, 6f, water.gameObject);
 
 		PaintSpawner(318f, 330f);
-		PaintCanon canon = PaintCanon(338f, 9f);
+		PaintCanon canon = PaintCanon(338f, 9f, PaintBullet.PaintType.StickyPaint);
 		Switch("CanonSwitch", 332f, 0f, 6f, canon.gameObject);
 
 		Moulin(346f, 5f, Lift(350f, 0.5f, 6f));
@@ -390,10 +391,11 @@ public static class Machinery
 	}
 
 	/// <summary>
-	/// A cannon hanging from a ceiling at x, y, firing sticky paint while the player is near once
-	/// its trigger fired, sweeping from its start anchor (right, below) to its end (left).
+	/// A cannon hanging from a ceiling at x, y, firing that paint while the player is near (once
+	/// its trigger fired, if a trigger lists it), sweeping from its start anchor (right, below)
+	/// to its end (left).
 	/// </summary>
-	static PaintCanon PaintCanon(float x, float y)
+	public static PaintCanon PaintCanon(float x, float y, PaintBullet.PaintType type)
 	{
 		Block("CanonCeiling", x, y + 2f, 4f, 2f, "Basic");
 		GameObject go = Obj("PaintCanon", new Vector3(x, y, 0f), null);
@@ -404,7 +406,7 @@ public static class Machinery
 			loopType = LoopType.Yoyo, easeType = EaseType.EaseInOutQuad
 		});
 		PaintCanon canon = go.AddComponent<PaintCanon>();
-		canon.paintType = PaintBullet.PaintType.StickyPaint;
+		canon.paintType = type;
 		canon.projectileVelocity = 15f;
 		canon.fireDelay = 0.3f;
 		canon.activeDistance = 12f;
@@ -414,11 +416,16 @@ public static class Machinery
 	}
 
 	/// <summary>
-	/// A platform going up by height as the Moulin turns (the Moulin drives its tween).
+	/// A platform going up by height as the Moulin turns (the Moulin drives its tween). It is
+	/// crossable, so the player jumps up through it, and fast moving, so rising through the
+	/// player it catches them.
 	/// </summary>
 	static HOTweenComponent Lift(float x, float y, float height)
 	{
-		HOTweenComponent tween = Block("MoulinLift", x, y, 3f, 0.5f, "Wood").AddComponent<HOTweenComponent>();
+		GameObject go = Block("MoulinLift", x, y, 3f, 0.5f, "Wood");
+		go.layer = LayerMask.NameToLayer("CrossableCols");
+		go.AddComponent<FastMovingObject>();
+		HOTweenComponent tween = go.AddComponent<HOTweenComponent>();
 		tween.tweenDatas.Add(new HOTweenComponent.TweenData { endValue = new Vector3(0f, height, 0f), isRelative = true, easeType = EaseType.Linear });
 		return tween;
 	}

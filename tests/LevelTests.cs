@@ -212,6 +212,19 @@ public class LevelTests : LevelTest
 		Assert.Equal(-18f, Camera.main.transform.position.z, 2);
 		Assert.Equal(0f, Camera.main.ViewportToWorldPoint(new Vector3(0f, 0f, 18f)).x, 1);
 
+		// Over the bug zone, the end zone outranks the machinery's zone it overlaps, whichever side
+		// the player comes from: farther back, looking ahead and higher (short stays: no bug yet)
+		foreach (float x in new[] { 340f, 355f, 390f, 355f })
+		{
+			PlayerController.Instance.transform.position = new Vector3(x, 0f, 0f);
+			Frames(10);
+			Assert.Equal(x == 340f ? -18f : -22f, PlayerCamera.Instance.TargetDistance);
+			Assert.Equal(x == 340f ? new Vector2(0f, 3f) : new Vector2(2f, 5f), PlayerCamera.Instance.TargetOffset);
+		}
+		Frames(70);
+		Assert.Equal(-22f, Camera.main.transform.position.z, 1);
+		Assert.Equal(357f, Camera.main.transform.position.x, 0);
+
 		WalkFrom(40f, 60);
 		Assert.InRange(Camera.main.transform.position.x, PlayerAt.x - 3f, PlayerAt.x + 3f);
 

@@ -530,8 +530,15 @@ public class MachineryTests : GameTest
 			Press("X");
 			Frames(8);
 		}
+		// Hopping just over the rising lift, the player is overtaken by it, then caught once the
+		// hop ends: a crossable lift lets a player who rose from under it through, unless it rises
+		// (FastMovingObject); it carries them up
+		Place(350f, At("MoulinLift").y + 0.3f);
+		Player.Velocity = new Vector3(0f, 3f, 0f);
 		Frames(100);
 		Assert.Equal(6.5f, At("MoulinLift").y, 1);
+		Assert.Same(Named("MoulinLift").transform, Player.transform.parent);
+		Assert.Equal(6.75f, Player.transform.position.y, 2);
 		Assert.Equal(31, Find<StarManager>().CurrentScore);
 		Assert.Contains("color=RGBA(1.00, 1.00, 1.00, 1.00)", Show("Moulin"));
 	}

@@ -145,10 +145,25 @@ public class PaintTests : GameTest
 	public void WashingEnoughAntiWaterOrBloodDropsAStar()
 	{
 		Load(3);
+		Frames(2);
+		// A water shot at the ground the anti-water PaintCanon paints washes enough off for a star
+		PlayerTests.Place(16f, 0f);
+		PlayerTests.Place(402f, 0f);
+		Frames(150);
+		Assert.Equal(PaintBullet.PaintType.AntiWater, Under(406f, -0.2f, 16, 16));
+		Vector3 aim = Camera.main.WorldToScreenPoint(new Vector3(406f, 0f, 0f));
+		Engine.SetMouse(aim.x, aim.y);
+		int stars = Stars();
+		Press("X", 1);
+		Frames(10);
+		Assert.Equal(PaintBullet.PaintType.None, Under(406f, -0.2f, 16, 16));
+		Assert.Equal(stars + 1, Stars());
+
+		Load(3);
 		Assets.GD.AntiwaterPixelCount = 4096;
 		// A whole drop is 64 x 64 = 4096 px: not more than the count
 		Paint(28f, 7f, PaintBullet.PaintType.AntiWater);
-		int stars = Stars();
+		stars = Stars();
 		InFrame(() => GM.PaintWaterRadius(BlockCenter, true));
 		Assert.Equal(PaintBullet.PaintType.None, Under(28f, 7f, 64, 64));
 		Assert.Equal(stars, Stars());

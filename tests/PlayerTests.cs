@@ -85,6 +85,8 @@ public class PlayerTests : GameTest
 		Engine.SetJoysticks(1);
 		Load(3);
 		Frames(2);
+		// No target: the reticule is hidden
+		Assert.Contains("SpriteRenderer off", Engine.ObjectsText("Reticule"));
 		Engine.SetButton("X", true);
 		Frames(3);
 		Engine.SetButton("X", false);
@@ -239,6 +241,18 @@ public class PlayerTests : GameTest
 		PaintTests.Paint(40f, -1f, PaintBullet.PaintType.AntiWater);
 		Place(40f, 0f);
 		Assert.Equal(PlayerController.PlayerState.Dead, P.State);
+
+		// The anti-water PaintCanon's shots paint the ground before the Exit: walking on it kills
+		Load(3);
+		Frames(2);
+		Place(402f, 0f);
+		Frames(150);
+		Assert.Equal(PaintBullet.PaintType.AntiWater, GameManager.Instance.GetPaintType(new Vector3(408f, 0f, 0f), 10f, 0.25f));
+		Engine.SetButton("KeyboardRight", true);
+		Frames(10);
+		Engine.SetButton("KeyboardRight", false);
+		Assert.Equal(PlayerController.PlayerState.Dead, P.State);
+		Assert.InRange(P.transform.position.x, 402f, 404f);
 
 		Load(3);
 		Frames(2);
