@@ -248,9 +248,7 @@ public class PlayerTests : GameTest
 		Place(402f, 0f);
 		Frames(150);
 		Assert.Equal(PaintBullet.PaintType.AntiWater, GameManager.Instance.GetPaintType(new Vector3(408f, 0f, 0f), 10f, 0.25f));
-		Engine.SetButton("KeyboardRight", true);
-		Frames(10);
-		Engine.SetButton("KeyboardRight", false);
+		Hold("KeyboardRight", 10);
 		Assert.Equal(PlayerController.PlayerState.Dead, P.State);
 		Assert.InRange(P.transform.position.x, 402f, 404f);
 
