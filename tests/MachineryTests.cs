@@ -125,14 +125,16 @@ public class MachineryTests : GameTest
 		Assert.Equal("Fence", goombase.transform.parent.name);
 		Assert.False(Dead);
 
-		// Water frees it: it shakes off the fence, then aims again
+		// Water frees it: it shakes off the fence, stops short of the saw, then aims and charges again
 		Press("X");
 		Frames(20);
 		Assert.Equal(Goombase.State.Shaking, goombase.CurrentState);
 		Assert.Null(goombase.transform.parent);
 		Frames(35);
 		Assert.Equal(Goombase.State.Aiming, goombase.CurrentState);
-		Assert.True(At("Goombase").x > 163f);
+		Assert.InRange(At("Goombase").x, 163f, 175f);
+		Frames(70);
+		Assert.Equal(Goombase.State.Charging, goombase.CurrentState);
 
 		// Painted bouncy, the fence throws it back each time it charges into it
 		Press("Back");
@@ -140,7 +142,7 @@ public class MachineryTests : GameTest
 		Place(157f);
 		Frames(28);
 		Press("Y");
-		Frames(175);
+		Frames(190);
 		Assert.Equal(Goombase.State.Charging, goombase.CurrentState);
 		float[] xs = new float[6];
 		for (int i = 0; i < xs.Length; i++)

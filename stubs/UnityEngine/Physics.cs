@@ -296,7 +296,8 @@ namespace UnityEngine
 		/// <summary>
 		/// Gravity and velocity, then out of each solid collider it overlaps (the deepest first, so a
 		/// body sliding over joined tiles is not caught on the seam) along the axis of least overlap,
-		/// stopping the velocity that goes into it.
+		/// stopping the velocity that goes into it. A body resting on a collider loses sideways speed
+		/// to the default material's friction (0.6).
 		/// </summary>
 		static void Move(Rigidbody body, float dt, List<Collider> all, Rigidbody[] owners, Bounds[] boxes)
 		{
@@ -309,6 +310,7 @@ namespace UnityEngine
 			bool freeX = (body.constraints & RigidbodyConstraints.FreezePositionX) == 0;
 			bool freeY = (body.constraints & RigidbodyConstraints.FreezePositionY) == 0;
 
+			bool resting = false;
 			List<int> own = new List<int>(), others = new List<int>();
 			for (int i = 0; i < all.Count; i++)
 			{
@@ -347,10 +349,13 @@ namespace UnityEngine
 					v.x = 0f;
 				if (v.y * push.y < 0f)
 					v.y = 0f;
+				resting |= push.y > 0f;
 				shift += push;
 				foreach (int i in own)
 					boxes[i].center += push;
 			}
+			if (resting)
+				v.x = Math.Sign(v.x) * Math.Max(0f, Math.Abs(v.x) - 0.6f * gravity.magnitude * dt);
 			body.velocity = v;
 			body.transform.position += shift;
 		}
