@@ -384,9 +384,9 @@ public class GameManager : MonoBehaviour
 		Texture2D tex= gameData.GetPaintTexture(paintType);
 		Texture2D mask = gameData.GetPaintMaskTexture(paintType);
 
-		// The search radius is half the paint texture width in world units. The division is
-		// integer, so a 100 px texture gives 100/2/32 = 1 unit, not 1.5625.
-		Collider[] overlaps = Physics.OverlapSphere(contactPos, (float)(tex.width / 2 / PIXEL_TO_UNIT), LAYERMASK_COLLISIONS);
+		// The search radius is half the paint texture width in world units: a 100 px texture
+		// gives 100/2/32 = 1.5625.
+		Collider[] overlaps = Physics.OverlapSphere(contactPos, (float)tex.width / 2 / PIXEL_TO_UNIT, LAYERMASK_COLLISIONS);
 
 		if (overlaps != null)
 		{

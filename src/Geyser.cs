@@ -47,14 +47,15 @@ public class Geyser : GameActor
 	{
 		base.Start();
 		base.particleSystem.renderer.sortingOrder = 0;
-		// trunc is only created when ground lies within GeyserMaxHeight; later code assumes it
-		// exists.
-		if (Physics.Raycast(base.transform.position, Vector3.down, out this.groundHit, GD.GeyserMaxHeight, GameManager.LAYERMASK_COLLISIONS_NO_GRID))
+		// Without ground within GeyserMaxHeight, the column stops at that height; later code
+		// assumes trunc exists.
+		if (!Physics.Raycast(base.transform.position, Vector3.down, out this.groundHit, GD.GeyserMaxHeight, GameManager.LAYERMASK_COLLISIONS_NO_GRID))
 		{
-			this.trunc = (UnityEngine.Object.Instantiate((base.tag == "Sticky") ? GD.PrefabWaterTrunc : GD.PrefabDeadlyTrunc, this.groundHit.point, GD.PrefabWaterTrunc.transform.localRotation) as GameObject);
-			this.trunc.particleSystem.renderer.sortingLayerName = "Default";
-			this.trunc.particleSystem.renderer.sortingOrder = -1;
+			this.groundHit.point = base.transform.position + Vector3.down * GD.GeyserMaxHeight;
 		}
+		this.trunc = (UnityEngine.Object.Instantiate((base.tag == "Sticky") ? GD.PrefabWaterTrunc : GD.PrefabDeadlyTrunc, this.groundHit.point, GD.PrefabWaterTrunc.transform.localRotation) as GameObject);
+		this.trunc.particleSystem.renderer.sortingLayerName = "Default";
+		this.trunc.particleSystem.renderer.sortingOrder = -1;
 		if (this.trunc.GetComponent<PlayerDetectPlatform>())
 		{
 			this.trunc.GetComponent<PlayerDetectPlatform>().PlayerGoes += new PlayerDetectZone.OnPlayerGoes(this.OnPlayerTruncGoes);

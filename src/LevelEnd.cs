@@ -103,11 +103,10 @@ public class LevelEnd : MonoBehaviour {
 			scoreTxt.fontSize = 80;
 			elapsedTime = 0f;
 			++revealedCount;
-			// The int Range leaves out its upper bound, so the last remaining slot is never
-			// picked.
-			int index = Random.Range(0,availableSlots.Count - 1);
+			// The int Range leaves out its upper bound, so any remaining slot may be picked.
+			int index = Random.Range(0,availableSlots.Count);
 			Instantiate(victimObject, Camera.main.ViewportToWorldPoint (new Vector3(0.2f, 0.5f, -Camera.main.transform.position.z)) + Vector3.right * victimStep * (availableSlots[index] - 0.5f),
-				Quaternion.AngleAxis(Random.Range(0,1) * 180, Vector3.up));
+				Quaternion.AngleAxis(Random.Range(0,2) * 180, Vector3.up));
 			availableSlots.RemoveAt(index);
 			scoreTxt.text = (int)(revealedCount / (float)(victims.Length - 1) * 100f) + "%";
 			GameManager.Instance.gameData.SoundData.VictimPop.ForceSetup (audio, (float)revealedCount / (victims.Length - 1));

@@ -138,12 +138,12 @@ public class LevelSelection : MonoBehaviour
 			{
 				if (victimScore[i] == "y")
 				{
-					// The int overload of Random.Range excludes its upper bound, so the last free
-					// slot is never picked.
-					int index = Random.Range (0, slots.Count -1);
+					// The int overload of Random.Range excludes its upper bound, so any free slot
+					// may be picked.
+					int index = Random.Range (0, slots.Count);
 					victims.Add (Instantiate (victimObject,
 						Camera.main.ViewportToWorldPoint (new Vector3(0.2f, 0.5f, -Camera.main.transform.position.z)) + Vector3.right * size * (slots[index]-0.5f),
-						Quaternion.AngleAxis (Random.Range(0, 1) * 180, Vector3.up)) as GameObject);
+						Quaternion.AngleAxis (Random.Range(0, 2) * 180, Vector3.up)) as GameObject);
 					// Removing the chosen slot keeps two saved victims from landing on the same
 					// spot.
 					slots.RemoveAt (index);

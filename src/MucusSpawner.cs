@@ -36,7 +36,11 @@ public class MucusSpawner : GameActor
 
 	protected virtual void Update ()
 	{
-		if (zone.PlayerInside && mucusList.Count < maxCount) {
+		// A nested spawner's blobs are in the list of the group's top spawner, under its cap.
+		MucusSpawner group = this;
+		while (group.transform.parent && group.transform.parent.GetComponent<MucusSpawner>())
+			group = group.transform.parent.GetComponent<MucusSpawner>();
+		if (zone.PlayerInside && group.mucusList.Count < group.maxCount) {
 			spawnElapsedTime += Time.deltaTime;
 			if (spawnElapsedTime >= spawnRate) {
 				Mucus newMucus = (Instantiate (mucusPrefab, transform.position + new Vector3 (Random.Range (-1f, 1f), Random.Range (-1f, 1f), 0), Quaternion.identity) as GameObject).GetComponent<Mucus>();

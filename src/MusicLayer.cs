@@ -180,6 +180,7 @@ public class MusicLayer {
 		// Without a clip the source is disabled, and UpdateFades then skips it.
 		if(!Audio.clip) Audio.enabled = false;
 		Audio.loop = lastWasLooping;
+		isLooping = lastWasLooping;
 		referenceVol = lastVolume;
 
 		if (lastWasPlaying) {

@@ -58,10 +58,9 @@ public class MusicManager : MonoBehaviour
 
 	void Awake()
 	{
+		musicLayers = new MusicLayer[layerCount];
 		if (layerCount > 0) {
 			music = new GameObject ("Music");
-			
-			musicLayers = new MusicLayer[layerCount];
 			
 			for (int i = 0; i < layerCount; ++i) {
 				AudioSource layer = music.AddComponent<AudioSource> ();

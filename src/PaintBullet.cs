@@ -110,9 +110,9 @@ public class PaintBullet : Projectile
 		GetComponent<TrailRenderer>().startWidth = transform.localScale.x;
 
 		// Shared across all bullets so each new one starts its trail-paint timer 0.01 later; float
-		// accumulation may never equal 0.08 exactly, so the wrap is not guaranteed.
+		// accumulation may never equal 0.08 exactly, so it wraps once past it.
 		InvertedStartOffset += 0.01f;
-		if (InvertedStartOffset == 0.08f)
+		if (InvertedStartOffset >= 0.08f)
 			InvertedStartOffset = 0;
 		invertedElapsedTime = InvertedStartOffset;
 	}

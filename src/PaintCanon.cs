@@ -36,7 +36,7 @@ public class PaintCanon : GameActor
 		HOTweenComponent component = base.GetComponent<HOTweenComponent>();
 		// Children are detached so the anchors and other children stay put while this transform
 		// rotates.
-		for (int i = 0; i < base.transform.childCount; i++)
+		for (int i = base.transform.childCount - 1; i >= 0; i--)
 		{
 			base.transform.GetChild(i).parent = null;
 		}

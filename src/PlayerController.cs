@@ -871,7 +871,7 @@ public class PlayerController : GameActor
 				{
 					bool stuck = wallBottomStick;
 					if(!stuck)
-						_velocity.x = 0f;
+						_velocity.y = 0f;
 					else
 					{
 						_velocity.y = -wallStuckSpeed;
@@ -1054,7 +1054,7 @@ public class PlayerController : GameActor
 			}
 			else if(State == PlayerState.StuckToCeiling)
 			{
-				if(leftJoystickAxis.y != 0)
+				if(leftJoystickAxis.x != 0)
 				{
 					_velocity.x = Mathf.Sign(leftJoystickAxis.x) * stuckSpeed;
 				}

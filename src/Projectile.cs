@@ -31,9 +31,9 @@ public class Projectile : GameActor
 
 	protected virtual void Update ()
 	{
-		// Leaving the game manager's bounds destroys the projectile; returning stops later steps
-		// from touching a destroyed object.
-		if (!GameManager.Instance.collider.bounds.Intersects(collider.bounds)) {
+		// Leaving the game manager's bounds destroys the projectile unless destroyOffScreen is off;
+		// returning stops later steps from touching a destroyed object.
+		if (destroyOffScreen && !GameManager.Instance.collider.bounds.Intersects(collider.bounds)) {
 			Destroy (gameObject);
 			return;
 		}

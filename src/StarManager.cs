@@ -39,8 +39,8 @@ public class StarManager : GameActor {
 		base.Start ();
 		globalScore = PlayerPrefs.GetInt ("StarCount");
 		CurrentScore = globalScore;
-		// levelScore starts at 0, so resetting before any checkpoint sets the score to 0, not to
-		// the saved total.
+		// Resetting before any checkpoint goes back to the saved total.
+		levelScore = globalScore;
 		showing = true;
 	}
 

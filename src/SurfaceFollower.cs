@@ -220,14 +220,14 @@ public class SurfaceFollower : GameActor {
                     {
                         // No floor below. This cast starts below and ahead of the follower and
                         // points back against the travel direction, so it can hit the outer face
-                        // of the ledge just left.
-                        Physics.Raycast(transform.position + (Vector3.down + direction) * secondOffset,
+                        // of the ledge just left; a ledge too thin for it to reach is not wrapped.
+                        bool ledge = Physics.Raycast(transform.position + (Vector3.down + direction) * secondOffset,
                             Vector3.left * direction.x, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
                         // Wrap only once the snapped position would not lie ahead of the follower.
                         // Example: moving right with offset 0.25 and a ledge face at x 4.0, the
                         // target x is 4.25. At x 4.3 the sign is -1, so the follower wraps; at x
                         // 4.1 it keeps going. Mathf.Sign returns 1 for zero.
-                        if ((Mathf.Sign(hit.point.x + PositionOffset * direction.x - transform.position.x) != direction.x))
+                        if (ledge && (Mathf.Sign(hit.point.x + PositionOffset * direction.x - transform.position.x) != direction.x))
                         {
                             transform.position = new Vector3(hit.point.x + PositionOffset * direction.x, 
                                 transform.position.y, transform.position.z);
@@ -300,9 +300,9 @@ public class SurfaceFollower : GameActor {
                     {
                         // Same edge wrap as for floors, mirrored: the cast starts above and ahead
                         // and the follower heads up the ledge face.
-                        Physics.Raycast(transform.position + (Vector3.up + direction) * secondOffset,
+                        bool ledge = Physics.Raycast(transform.position + (Vector3.up + direction) * secondOffset,
                             Vector3.left * direction.x, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
-                        if ((Mathf.Sign(hit.point.x + PositionOffset * direction.x - transform.position.x) != direction.x))
+                        if (ledge && (Mathf.Sign(hit.point.x + PositionOffset * direction.x - transform.position.x) != direction.x))
                         {
                             transform.position = new Vector3(hit.point.x + PositionOffset * direction.x,
                                 transform.position.y, transform.position.z);
@@ -366,9 +366,9 @@ public class SurfaceFollower : GameActor {
                     {
                         // Same edge wrap for walls. The cast starts beside and ahead of the
                         // follower and points back vertically against the travel direction.
-                        Physics.Raycast(transform.position + (Vector3.left + direction) * secondOffset,
+                        bool ledge = Physics.Raycast(transform.position + (Vector3.left + direction) * secondOffset,
                             Vector3.down * direction.y, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
-                        if ((Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
+                        if (ledge && (Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
                         {
                             transform.position = new Vector3(transform.position.x,
                                 hit.point.y + PositionOffset * direction.y, transform.position.z);
@@ -432,9 +432,9 @@ public class SurfaceFollower : GameActor {
                 {
                     if (!directionChanged)
                     {
-                        Physics.Raycast(transform.position + (Vector3.right + direction) * secondOffset,
+                        bool ledge = Physics.Raycast(transform.position + (Vector3.right + direction) * secondOffset,
                             Vector3.down * direction.y, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
-                        if ((Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
+                        if (ledge && (Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
                         {
                             transform.position = new Vector3(transform.position.x,
                                 hit.point.y + PositionOffset * direction.y, transform.position.z);

@@ -128,8 +128,8 @@ public class Victim : GameActor
 		if (rewardTrigger)
 			rewardTrigger.NoReset = true;
 
-		// Throws if nothing has subscribed to Rescue.
-		Rescue (this);
+		if (Rescue != null)
+			Rescue (this);
 	}
 
 	public void OnCheckpointReached ()

@@ -113,6 +113,8 @@ public class VictimeManager : GameActor
 
 		GUI.BeginGroup (new Rect (iconAreaStartX, iconAreaStartY, iconAreaWidth, IconSize));
 		for (int i = 0; i < victims.Count; ++i) {
+			if (!victims [i])
+				continue;
 			Rect iconRect = new Rect (i * (IconSize + IconSpace), 0f, IconSize, IconSize);
 			Texture2D icon;
 			
@@ -135,7 +137,7 @@ public class VictimeManager : GameActor
 	public void SaveScore(){
 		string score = string.Empty;
 		foreach(Victim v in victims){
-			score += (v.Rescued || v.AlreadySaved ? "y" : "n") + "_";
+			score += (v && (v.Rescued || v.AlreadySaved) ? "y" : "n") + "_";
 		}
 		// Saved under the key held in "PrevLevel", which must equal the level index Start uses for
 		// loading.

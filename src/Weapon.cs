@@ -41,9 +41,8 @@ public class Weapon : GameActor
 
 	public virtual bool CanShoot (bool continuous, float delay)
 	{
-		// Only passes when the timer equals this delay exactly, and it clamps at fireDelay, so
-		// other delays rarely match.
-		return fireElapsedTime == delay && (!continuous || !oneShot);
+		// Passes once the timer has reached this delay (the timer stops at fireDelay).
+		return fireElapsedTime >= delay && (!continuous || !oneShot);
 	}
 
 	public virtual GameObject Fire (Vector3 direction, string button)

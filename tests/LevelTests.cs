@@ -127,6 +127,13 @@ public class LevelTests : LevelTest
 		Assert.Contains("SpriteRenderer on", Line("Bulb", 102f));
 		Frames(160);
 		Assert.Equal(-1, Score());
+
+		// Dying before any checkpoint goes back to the saved total
+		Load(3);
+		PlayerController.Instance.transform.position = new Vector3(22f, 0f, 0f);
+		Frames(2);
+		Die();
+		Assert.Equal(5, Score());
 	}
 
 	[Fact]

@@ -20,6 +20,18 @@ public class MachineryTests : GameTest
 		Place(x, y);
 	}
 
+	// The first level with more built into it, loaded as scene 5
+	static void LevelWith(System.Action more)
+	{
+		Engine.AddScene(() =>
+		{
+			Level.First();
+			more();
+		});
+		Load(5);
+		Frames(2);
+	}
+
 	static void Place(float x, float y = 0f)
 	{
 		Player.transform.position = new Vector3(x, y, 0f);
@@ -101,7 +113,8 @@ public class MachineryTests : GameTest
 		Assert.False(goombase.renderer.enabled);
 		Assert.False(goombase.collider.enabled);
 		Assert.Equal(stars + 10, Count("Star("));
-		Assert.Contains(Object.FindObjectsOfType<PaintBullet>(), drop => drop.BulletPaintType == PaintBullet.PaintType.Blood);
+		// The blood bursts from where it died
+		Assert.Contains(Object.FindObjectsOfType<PaintBullet>(), drop => drop.BulletPaintType == PaintBullet.PaintType.Blood && drop.transform.position.x > 150f);
 		Assert.False(Dead);
 	}
 
@@ -210,6 +223,17 @@ public class MachineryTests : GameTest
 		Frames(10);
 		Assert.Equal(x + 0.6f, At("Crawler").x, 2);
 		Assert.Equal(5f, At("Crawler").y, 2);
+
+		// Off the end of a ledge too thin for its corner probe to meet, it goes straight on
+		LevelWith(() =>
+		{
+			Build.Block("ThinLedge", 500f, 5f, 4f, 0.5f, "Basic", "Collision");
+			GameObject go = Build.Obj("ThinCrawler", new Vector3(501f, 4.6f, 0f), "Enemies");
+			Build.Sphere(go, 0.4f, true);
+			go.AddComponent<SurfaceFollower>().Direction = Vector3.right;
+		});
+		Frames(100);
+		Assert.InRange(At("ThinCrawler").x, 502.5f, 503.5f);
 	}
 
 	[Fact]
@@ -382,6 +406,13 @@ public class MachineryTests : GameTest
 		Assert.Equal(PlayerController.PlayerState.Falling, Player.State);
 		Frames(20);
 		Assert.Equal(PlayerController.PlayerState.Grounded, Player.State);
+
+		// A spawner nested under the deadly one pours into its group, under its cap
+		Transform spawner = Named("DeadlyMucusSpawner").transform;
+		PaintTests.InFrame(() => ((GameObject)Object.Instantiate(spawner.gameObject)).transform.parent = spawner);
+		Place(284f);
+		Frames(300);
+		Assert.InRange(Blobs("Deadly"), 3, 8);
 	}
 
 	[Fact]
@@ -456,6 +487,15 @@ public class MachineryTests : GameTest
 		Frames(40);
 		Assert.Equal(PlayerController.PlayerState.OnGeyser, Player.State);
 		Assert.InRange(Player.transform.position.y, 7.5f, 9.5f);
+
+		// One with no ground within its reach still stands, its column as long as that reach
+		PaintTests.InFrame(() =>
+		{
+			Geyser high = (Geyser)Object.Instantiate(Find<Geyser>(), new Vector3(330f, 80f, 0f), Quaternion.identity);
+			high.collisionPlane = new GameObject("HighPlane").transform;
+		});
+		Frames(2);
+		Assert.Contains("DeadlyTrunc(Clone) (330.00, 30.00", Engine.ObjectsText("DeadlyTrunc"));
 	}
 
 	[Fact]
@@ -503,6 +543,16 @@ public class MachineryTests : GameTest
 		Place(322f);
 		Frames(60);
 		Assert.Equal(0, Count("PaintBullet_Canon"));
+
+		// Its other children stay where they are as it turns
+		LevelWith(() =>
+		{
+			GameObject other = Machinery.PaintCanon(500f, 9f, PaintBullet.PaintType.StickyPaint).gameObject;
+			Build.Child(other, "CanonLamp", Vector3.up);
+			Build.Child(other, "CanonBell", Vector3.down);
+		});
+		Assert.Null(Named("CanonLamp").transform.parent);
+		Assert.Null(Named("CanonBell").transform.parent);
 	}
 
 	[Fact]

@@ -205,6 +205,18 @@ public class PlayerTests : GameTest
 		Frames(10);
 		Assert.Equal(PlayerController.PlayerState.StuckToCeiling, P.State);
 		Assert.True(P.transform.position.x > 28.4f);
+
+		// A jump with the stick straight down drops the player straight down
+		Engine.SetButton("KeyboardRight", false);
+		Frames(2);
+		float x = P.transform.position.x;
+		Engine.SetAxis("LeftStick_Vertical", -1f);
+		Frames(1);
+		Press("A");
+		Engine.SetAxis("LeftStick_Vertical", 0f);
+		Frames(5);
+		Assert.Equal(PlayerController.PlayerState.Falling, P.State);
+		Assert.InRange(P.transform.position.x, x - 0.05f, x + 0.05f);
 	}
 
 	[Fact]

@@ -54,6 +54,8 @@ public class RuleTests : LevelTest
 		Assert.True(Layer(1).isPlaying);
 		Assert.True(Layer(2).isPlaying && Layer(2).volume > 0f);
 		music.SetVolume(0, 0.3f);
+		// A one-shot clip on layer 2 after the save
+		music.SetMusic(2, Assets.GD.SoundData.GooomStressMusic, 1f, false);
 
 		Die();
 		Assert.True(Layer(0).isPlaying);
@@ -62,6 +64,10 @@ public class RuleTests : LevelTest
 		Assert.False(Layer(2).isPlaying);
 		Assert.Equal(0f, Layer(2).volume);
 		Assert.Equal("VictimComplete", Layer(2).clip.name);
+		// The restored loop resumes on a fade in
+		music.VolFadeIn(2, 1f);
+		Frames(5);
+		Assert.True(Layer(2).isPlaying);
 	}
 
 	[Fact]
