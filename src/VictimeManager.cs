@@ -120,7 +120,7 @@ public class VictimeManager : GameActor
 			
 			// Only the icon of the victim just rescued blinks; the others show their state
 			// directly.
-			if (victims [i] && victims [i].Rescued && (displayRescued || GameManager.Instance.Paused || i != currentRescued)) {
+			if (victims [i].Rescued && (displayRescued || GameManager.Instance.Paused || i != currentRescued)) {
 				icon = victims [i].plainIcon;
 			} else {
 				icon = victims [i].AlreadySaved ? victims [i].alreadyIcon : victims [i].emptyIcon;
