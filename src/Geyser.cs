@@ -12,7 +12,7 @@ public class Geyser : GameActor
 	public Transform collisionPlane;
 	private GameObject trunc;
 	private RaycastHit groundHit;
-	private float elpasedTime;
+	private float elapsedTime;
 	private PaintBullet.PaintType paintType;
 	private GameObject soundLoop;
 
@@ -23,7 +23,7 @@ public class Geyser : GameActor
 			return;
 		}
 		// Random start spreads water painting ticks across geysers.
-		this.elpasedTime = UnityEngine.Random.Range(0f, 0.25f);
+		this.elapsedTime = UnityEngine.Random.Range(0f, 0.25f);
 		base.particleSystem.Clear();
 		this.trunc.particleSystem.Clear();
 		// The sound loop must exist before the off branch and UpdateTrunc use it.
@@ -53,12 +53,12 @@ public class Geyser : GameActor
 		{
 			this.groundHit.point = base.transform.position + Vector3.down * GD.GeyserMaxHeight;
 		}
-		this.trunc = (UnityEngine.Object.Instantiate((base.tag == "Sticky") ? GD.PrefabWaterTrunc : GD.PrefabDeadlyTrunc, this.groundHit.point, GD.PrefabWaterTrunc.transform.localRotation) as GameObject);
+		this.trunc = UnityEngine.Object.Instantiate((base.tag == "Sticky") ? GD.PrefabWaterTrunc : GD.PrefabDeadlyTrunc, this.groundHit.point, GD.PrefabWaterTrunc.transform.localRotation) as GameObject;
 		this.trunc.particleSystem.renderer.sortingLayerName = "Default";
 		this.trunc.particleSystem.renderer.sortingOrder = -1;
 		if (this.trunc.GetComponent<PlayerDetectPlatform>())
 		{
-			this.trunc.GetComponent<PlayerDetectPlatform>().PlayerGoes += new PlayerDetectZone.OnPlayerGoes(this.OnPlayerTruncGoes);
+			this.trunc.GetComponent<PlayerDetectPlatform>().PlayerGoes += this.OnPlayerTruncGoes;
 		}
 		// Paint type follows the same tag as the trunk prefab choice.
 		this.paintType = ((base.tag == "Sticky") ? PaintBullet.PaintType.Water : PaintBullet.PaintType.Lava);
@@ -74,33 +74,32 @@ public class Geyser : GameActor
 		// Water is painted only while the geyser shows and its ground point is on screen.
 		if (this.paintType == PaintBullet.PaintType.Water && this.drops && base.renderer.enabled && GameManager.Instance.IsSphereOnScreen(this.groundHit.point, this.trunc.collider.bounds.size.x))
 		{
-			this.elpasedTime += Time.deltaTime;
+			this.elapsedTime += Time.deltaTime;
 			// Paints every 0.1 seconds at a random point within 2 units either side.
-			if (this.elpasedTime > 0.1f)
+			if (this.elapsedTime > 0.1f)
 			{
 				Vector3 pos = this.groundHit.point + Vector3.right * UnityEngine.Random.Range(-2f, 2f);
 				GameManager.Instance.PaintWaterRadius(pos, true);
-				ParticleSystem particleSystem = GD.FeedbackData.PaintImpactThin.Play(pos, null);
-				particleSystem.startColor = GD.GetPaintColor(this.paintType);
-				this.elpasedTime = 0f;
+				ParticleSystem impact = GD.FeedbackData.PaintImpactThin.Play(pos, null);
+				impact.startColor = GD.GetPaintColor(this.paintType);
+				this.elapsedTime = 0f;
 			}
 		}
 	}
 
 	private void UpdateTrunc()
 	{
-		float num = 0f;
-		num = Vector3.Distance(this.groundHit.point, base.transform.position);
-		BoxCollider component = this.trunc.GetComponent<BoxCollider>();
+		float height = Vector3.Distance(this.groundHit.point, base.transform.position);
+		BoxCollider box = this.trunc.GetComponent<BoxCollider>();
 		// Lifetime is height divided by speed so particles stop at the top; 6 units at speed 3
 		// gives 2 seconds.
-		this.trunc.particleSystem.startLifetime = num / this.trunc.particleSystem.startSpeed;
-		component.size = new Vector3(component.size.x, component.size.y, num);
+		this.trunc.particleSystem.startLifetime = height / this.trunc.particleSystem.startSpeed;
+		box.size = new Vector3(box.size.x, box.size.y, height);
 		// Collider spans from the trunk base along its local Z by the full height.
-		component.center = Vector3.forward * component.size.z / 2f;
-		this.soundLoop.transform.position = new Vector3(this.trunc.transform.position.x, this.trunc.transform.position.y + component.center.z, 0f);
+		box.center = Vector3.forward * box.size.z / 2f;
+		this.soundLoop.transform.position = new Vector3(this.trunc.transform.position.x, this.trunc.transform.position.y + box.center.z, 0f);
 		// Sound centres on the column middle, fading out over 10 more units.
-		this.soundLoop.audio.minDistance = component.center.z;
+		this.soundLoop.audio.minDistance = box.center.z;
 		this.soundLoop.audio.maxDistance = this.soundLoop.audio.minDistance + 10f;
 	}
 
@@ -123,11 +122,7 @@ public class Geyser : GameActor
 
 	private void CreateSoundLoop()
 	{
-		this.soundLoop = new GameObject("GeyserSoundLoop", new Type[]
-		{
-			typeof(AudioSource),
-			typeof(LoopingSound)
-		});
+		this.soundLoop = new GameObject("GeyserSoundLoop", typeof(AudioSource), typeof(LoopingSound));
 		this.soundLoop.transform.position = base.transform.position;
 		GD.SoundData.GeyserLoop.ForceSetup(this.soundLoop.audio);
 	}
@@ -139,7 +134,7 @@ public class Geyser : GameActor
 	{
 		if (tag == "Sticky")
 		{
-			PlayerController.Instance.transform.parent = ((!this.trunc.GetComponent<PlayerDetectZone>().PlayerInside) ? null : base.transform);
+			PlayerController.Instance.transform.parent = this.trunc.GetComponent<PlayerDetectZone>().PlayerInside ? base.transform : null;
 		}
 	}
 }
