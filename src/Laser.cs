@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class Laser : GameActor
 {
-	public Laser.LaserState state = Laser.LaserState.Off;
+	public LaserState state = LaserState.Off;
 	public float trapDelay = 0.5f;
 	public float backToSleepDelay = 2f;
 	private Vector3 start;
@@ -16,7 +16,7 @@ public class Laser : GameActor
 	private float distance;
 	private Vector3 prevPosition;
 	private Vector3 initialPosition;
-	private Laser.LaserState initialState;
+	private LaserState initialState;
 	private float elapsedTime;
 	private bool isReset;
 	private GameObject laserObjects;
@@ -24,7 +24,7 @@ public class Laser : GameActor
 	private bool isBig;
 	private float zoneThickness;
 
-	public Laser.LaserState State
+	public LaserState State
 	{
 		get
 		{
@@ -34,30 +34,30 @@ public class Laser : GameActor
 		{
 			// Any state change first resets the base sprite from its sleep blink.
 			this.laserObjects.GetComponentInChildren<SpriteRenderer>().color = Color.black;
-			LineRenderer component = this.laserObjects.GetComponent<LineRenderer>();
+			LineRenderer line = this.laserObjects.GetComponent<LineRenderer>();
 			switch (value)
 			{
-			case Laser.LaserState.On:
+			case LaserState.On:
 				if (this.isBig)
 				{
-					component.SetColors(Color.cyan, Color.cyan);
+					line.SetColors(Color.cyan, Color.cyan);
 					this.laserObjects.GetComponent<Animator>().Play("OnBig");
 				}
 				else
 				{
-					component.SetColors(Color.red, Color.red);
+					line.SetColors(Color.red, Color.red);
 					this.laserObjects.GetComponent<Animator>().Play("On");
 				}
 				base.audio.enabled = true;
 				break;
-			case Laser.LaserState.Sleep:
-				component.SetColors(new Color(0f, 1f, 1f, 0.5f), new Color(0f, 1f, 1f, 0.5f));
+			case LaserState.Sleep:
+				line.SetColors(new Color(0f, 1f, 1f, 0.5f), new Color(0f, 1f, 1f, 0.5f));
 				this.laserObjects.GetComponent<Animator>().Play("Sleep");
 				base.audio.enabled = false;
 				break;
-			case Laser.LaserState.Off:
+			case LaserState.Off:
 				// Break feedback plays only when going from On to Off.
-				if (this.state == Laser.LaserState.On)
+				if (this.state == LaserState.On)
 				{
 					GD.FeedbackData.LaserBreak.Play(this.baseCenter, base.transform.parent);
 				}
@@ -80,10 +80,10 @@ public class Laser : GameActor
 		{
 			this.State = this.initialState;
 		}
-		ParticleSystem[] componentsInChildren = this.laserObjects.GetComponentsInChildren<ParticleSystem>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		ParticleSystem[] particles = this.laserObjects.GetComponentsInChildren<ParticleSystem>();
+		for (int i = 0; i < particles.Length; i++)
 		{
-			componentsInChildren[i].Clear();
+			particles[i].Clear();
 		}
 		// Skips one LateUpdate so the beam is not rebuilt during the reset frame.
 		this.isReset = true;
@@ -94,10 +94,10 @@ public class Laser : GameActor
 	{
 		base.Start();
 		// Big is decided by the serialized starting state, before State is first assigned.
-		this.isBig = (this.state == Laser.LaserState.Sleep);
-		this.laserObjects = (UnityEngine.Object.Instantiate((!this.isBig) ? GD.LaserObjects : GD.BigLaserObjects, base.transform.position, base.transform.localRotation) as GameObject);
+		this.isBig = (this.state == LaserState.Sleep);
+		this.laserObjects = UnityEngine.Object.Instantiate(this.isBig ? GD.BigLaserObjects : GD.LaserObjects, base.transform.position, base.transform.localRotation) as GameObject;
 		this.laserObjects.transform.parent = base.transform;
-		this.zoneThickness = ((!this.isBig) ? 1f : 1.5f);
+		this.zoneThickness = this.isBig ? 1.5f : 1f;
 		RaycastHit raycastHit;
 		if (Physics.Raycast(base.transform.position, base.transform.up, out raycastHit, 500f, GameManager.LAYERMASK_COLLISIONS_NO_CROSSABLE_NO_GRID))
 		{
@@ -127,7 +127,7 @@ public class Laser : GameActor
 			this.isReset = false;
 			return;
 		}
-		if (this.state == Laser.LaserState.On || this.state == Laser.LaserState.Sleep)
+		if (this.state == LaserState.On || this.state == LaserState.Sleep)
 		{
 			RaycastHit raycastHit;
 			// The source wall is re-found only when the laser has moved.
@@ -137,27 +137,27 @@ public class Laser : GameActor
 				this.start = this.baseCenter + raycastHit.normal;
 			}
 			Physics.Raycast(this.start, -base.transform.up, out raycastHit, 500f, GameManager.LAYERMASK_COLLISIONS_NO_CROSSABLE_NO_GRID);
-			LineRenderer component = this.laserObjects.GetComponent<LineRenderer>();
-			float num = Vector3.Distance(this.start, raycastHit.point);
+			LineRenderer line = this.laserObjects.GetComponent<LineRenderer>();
+			float length = Vector3.Distance(this.start, raycastHit.point);
 			// Geometry is rebuilt only when the length or position changes.
-			if (num != this.distance || this.prevPosition != base.transform.position)
+			if (length != this.distance || this.prevPosition != base.transform.position)
 			{
-				this.distance = num;
+				this.distance = length;
 				base.transform.position = this.start - base.transform.up * this.distance / 2f;
-				component.SetPosition(0, this.start);
-				component.SetPosition(1, raycastHit.point);
-				if (this.state == Laser.LaserState.On)
+				line.SetPosition(0, this.start);
+				line.SetPosition(1, raycastHit.point);
+				if (this.state == LaserState.On)
 				{
-					BoxCollider component2 = this.laserObjects.transform.FindChild("KillZone").GetComponent<BoxCollider>();
-					component2.size = new Vector3(this.zoneThickness, this.distance, this.zoneThickness);
-					ParticleSystem component3 = this.laserObjects.transform.FindChild("LaserParticles").GetComponent<ParticleSystem>();
-					component3.transform.localScale = new Vector3(component3.transform.localScale.x, this.distance, component3.transform.localScale.z);
+					BoxCollider killZone = this.laserObjects.transform.FindChild("KillZone").GetComponent<BoxCollider>();
+					killZone.size = new Vector3(this.zoneThickness, this.distance, this.zoneThickness);
+					ParticleSystem particles = this.laserObjects.transform.FindChild("LaserParticles").GetComponent<ParticleSystem>();
+					particles.transform.localScale = new Vector3(particles.transform.localScale.x, this.distance, particles.transform.localScale.z);
 					// Emission scales with length, 50 per unit, to keep density even.
-					component3.emissionRate = 50f * this.distance;
-					component3.Clear();
+					particles.emissionRate = 50f * this.distance;
+					particles.Clear();
 					this.laserObjects.GetComponentInChildren<SpriteRenderer>().transform.position = this.baseCenter;
-					component3 = this.laserObjects.transform.FindChild("ContactParticles").GetComponent<ParticleSystem>();
-					component3.transform.position = raycastHit.point;
+					particles = this.laserObjects.transform.FindChild("ContactParticles").GetComponent<ParticleSystem>();
+					particles.transform.position = raycastHit.point;
 					base.audio.minDistance = this.distance / 2f;
 					base.audio.maxDistance = base.audio.minDistance + 20f;
 				}
@@ -170,29 +170,29 @@ public class Laser : GameActor
 			{
 				// Colliders disabled while inside never get OnTriggerExit, so they are dropped
 				// here.
-				List<Collider> list = new List<Collider>();
-				foreach (Collider collider in this.objectsIn)
+				List<Collider> disabled = new List<Collider>();
+				foreach (Collider col in this.objectsIn)
 				{
-					if (!collider.enabled)
+					if (!col.enabled)
 					{
-						list.Add(collider);
+						disabled.Add(col);
 					}
 				}
-				foreach (Collider item in list)
+				foreach (Collider col in disabled)
 				{
-					this.objectsIn.Remove(item);
+					this.objectsIn.Remove(col);
 				}
 				if (this.objectsIn.Count == 0)
 				{
 					this.elapsedTime = 0f;
 				}
 			}
-			if (this.state == Laser.LaserState.Sleep && this.objectsIn.Count != 0)
+			if (this.state == LaserState.Sleep && this.objectsIn.Count != 0)
 			{
 				this.elapsedTime += Time.deltaTime;
 				if (this.elapsedTime >= this.trapDelay)
 				{
-					this.State = Laser.LaserState.On;
+					this.State = LaserState.On;
 				}
 				else
 				{
@@ -200,12 +200,12 @@ public class Laser : GameActor
 					this.laserObjects.GetComponentInChildren<SpriteRenderer>().color = ((Mathf.Sin(this.elapsedTime * 50f) >= 0f) ? Color.cyan : Color.black);
 				}
 			}
-			else if (this.state == Laser.LaserState.On && this.initialState == Laser.LaserState.Sleep && this.objectsIn.Count == 0)
+			else if (this.state == LaserState.On && this.initialState == LaserState.Sleep && this.objectsIn.Count == 0)
 			{
 				this.elapsedTime += Time.deltaTime;
 				if (this.elapsedTime >= this.backToSleepDelay)
 				{
-					this.State = Laser.LaserState.Sleep;
+					this.State = LaserState.Sleep;
 				}
 			}
 		}
@@ -242,7 +242,7 @@ public class Laser : GameActor
 	public override void OnGenericTriggerEnter()
 	{
 		// Any state but Off goes to Off; Off goes to On.
-		this.State = ((this.State != Laser.LaserState.Off) ? Laser.LaserState.Off : Laser.LaserState.On);
+		this.State = ((this.State != LaserState.Off) ? LaserState.Off : LaserState.On);
 	}
 
 	private void OnDrawGizmos()
