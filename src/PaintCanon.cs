@@ -33,7 +33,7 @@ public class PaintCanon : GameActor
 	{
 		base.Start();
 		this.elapsedTime = this.cycleOffset * this.fireDelay;
-		HOTweenComponent component = base.GetComponent<HOTweenComponent>();
+		HOTweenComponent hot = base.GetComponent<HOTweenComponent>();
 		// Children are detached so the anchors and other children stay put while this transform
 		// rotates.
 		for (int i = base.transform.childCount - 1; i >= 0; i--)
@@ -50,29 +50,29 @@ public class PaintCanon : GameActor
 			// Aim at angleStart first, because the tween's rotation is measured from this starting
 			// direction.
 			base.transform.right = (this.angleStart.transform.position - base.transform.position).normalized;
-			if (component && this.angleEnd)
+			if (hot && this.angleEnd)
 			{
 				TweenParms tweenParms = new TweenParms();
 				// Vector3.Angle returns 0 to 180, so bigAngle turns e.g. 90 into 270 for the long
 				// way round.
-				float num = Vector3.Angle(base.transform.right, (this.angleEnd.transform.position - base.transform.position).normalized);
+				float angle = Vector3.Angle(base.transform.right, (this.angleEnd.transform.position - base.transform.position).normalized);
 				if (this.angleStart.bigAngle)
 				{
-					num = 360f - num;
+					angle = 360f - angle;
 				}
 				// Relative rotation about Z; a clockwise sweep needs a negative angle.
-				tweenParms.Prop("localRotation", new PlugQuaternion(Vector3.forward * ((!this.angleStart.clockWise) ? num : (-num)), true));
-				tweenParms.Delay(component.tweenDatas[0].delay);
-				tweenParms.TimeScale(component.tweenDatas[0].timeScale);
-				tweenParms.Loops(component.tweenDatas[0].loops, component.tweenDatas[0].loopType);
-				tweenParms.UpdateType(component.tweenDatas[0].updateType);
-				tweenParms.Ease(component.tweenDatas[0].easeType);
-				component.generatedTweeners[0].ResetAndChangeParms(TweenType.To, component.tweenDatas[0].duration, tweenParms);
+				tweenParms.Prop("localRotation", new PlugQuaternion(Vector3.forward * (this.angleStart.clockWise ? -angle : angle), true));
+				tweenParms.Delay(hot.tweenDatas[0].delay);
+				tweenParms.TimeScale(hot.tweenDatas[0].timeScale);
+				tweenParms.Loops(hot.tweenDatas[0].loops, hot.tweenDatas[0].loopType);
+				tweenParms.UpdateType(hot.tweenDatas[0].updateType);
+				tweenParms.Ease(hot.tweenDatas[0].easeType);
+				hot.generatedTweeners[0].ResetAndChangeParms(TweenType.To, hot.tweenDatas[0].duration, tweenParms);
 				// Started tween is paused until OnGenericTriggerEnter, since triggered was cleared
 				// by OnGenericTriggerInit.
 				if (!this.triggered)
 				{
-					component.generatedTweeners[0].Pause();
+					hot.generatedTweeners[0].Pause();
 				}
 			}
 		}
@@ -97,15 +97,14 @@ public class PaintCanon : GameActor
 		// fires once.
 		if (this.elapsedTime > this.fireDelay)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(GD.PrefabPaintBullet_Canon, base.transform.position + base.transform.right * this.projectileOffset, Quaternion.identity);
-			PaintBullet component = gameObject.GetComponent<PaintBullet>();
-			component.BulletPaintType = this.paintType;
-			component.Excluded = this.bulletExcluded;
-			component.Sender = base.gameObject;
-			component.Launch(base.transform.right, this.projectileVelocity);
+			PaintBullet bullet = ((GameObject)UnityEngine.Object.Instantiate(GD.PrefabPaintBullet_Canon, base.transform.position + base.transform.right * this.projectileOffset, Quaternion.identity)).GetComponent<PaintBullet>();
+			bullet.BulletPaintType = this.paintType;
+			bullet.Excluded = this.bulletExcluded;
+			bullet.Sender = base.gameObject;
+			bullet.Launch(base.transform.right, this.projectileVelocity);
 			this.elapsedTime = 0f;
-			ParticleSystem particleSystem = GD.FeedbackData.PaintGunShot.Play(base.transform.position + base.transform.right * this.projectileOffset, base.transform);
-			particleSystem.startColor = GD.GetPaintColor(this.paintType);
+			ParticleSystem shot = GD.FeedbackData.PaintGunShot.Play(base.transform.position + base.transform.right * this.projectileOffset, base.transform);
+			shot.startColor = GD.GetPaintColor(this.paintType);
 		}
 	}
 
