@@ -66,7 +66,7 @@ public class PaintSpawner : GameActor
 
 	private void SpawnPaintSpots()
 	{
-		int num = 0;
+		int doneCount = 0;
 		// A slot is retried each frame until it is marked done, so spots off screen are painted
 		// once they come into view.
 		for (int i = 0; i < this.slotCount; i++)
@@ -77,26 +77,26 @@ public class PaintSpawner : GameActor
 			}
 			if (this.spotDone[i])
 			{
-				num++;
+				doneCount++;
 			}
 		}
-		this.allSpotsDone = (num == this.slotCount);
+		this.allSpotsDone = (doneCount == this.slotCount);
 	}
 
 	private void SpawnPaintSpot(int slotIndex)
 	{
 		// With stepDist zero every slot sits on the start point.
-		Vector3 vector = base.transform.position + this.offset.normalized * (float)slotIndex * this.stepDist;
-		RaycastHit raycastHit;
-		if (Physics.Raycast(vector, base.transform.up, out raycastHit, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
+		Vector3 slotPosition = base.transform.position + this.offset.normalized * slotIndex * this.stepDist;
+		RaycastHit hit;
+		if (Physics.Raycast(slotPosition, base.transform.up, out hit, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
 		{
 			// A negative spotScreenDistance paints regardless of whether the point is on screen.
-			if (this.spotScreenDistance < 0f || GameManager.Instance.IsSphereOnScreen(raycastHit.point, 2f + this.spotScreenDistance))
+			if (this.spotScreenDistance < 0f || GameManager.Instance.IsSphereOnScreen(hit.point, 2f + this.spotScreenDistance))
 			{
 				// Water and zero-step spawners mark slots without painting.
 				if (this.paintType != PaintBullet.PaintType.Water && this.stepDist != 0f)
 				{
-					GameManager.Instance.PaintSpot(raycastHit.point, this.paintType);
+					GameManager.Instance.PaintSpot(hit.point, this.paintType);
 				}
 				// Only slots whose ray hit become drop sources; a missed ray marks the slot done
 				// without adding it.
@@ -138,18 +138,18 @@ public class PaintSpawner : GameActor
 		{
 			this.vaporElapsedTime = 0f;
 			int index = UnityEngine.Random.Range(0, this.slotCount);
-			Vector3 vector = base.transform.position + this.offset.normalized * ((float)index * this.stepDist);
-			RaycastHit raycastHit;
-			if (Physics.Raycast(vector, Vector3.up, out raycastHit, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
+			Vector3 slotPosition = base.transform.position + this.offset.normalized * (index * this.stepDist);
+			RaycastHit hit;
+			if (Physics.Raycast(slotPosition, Vector3.up, out hit, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
 			{
 				// A sign or drop appears only where the surface still has this paint, except for
 				// water which always qualifies.
-				if (this.paintType == PaintBullet.PaintType.Water || GameManager.Instance.GetPaintType(raycastHit.point, 0.5f, 0.5f) == this.paintType)
+				if (this.paintType == PaintBullet.PaintType.Water || GameManager.Instance.GetPaintType(hit.point, 0.5f, 0.5f) == this.paintType)
 				{
-					GameObject gameObject = UnityEngine.Object.Instantiate(this.signEffect, raycastHit.point, this.signEffect.transform.localRotation) as GameObject;
-					gameObject.renderer.sortingLayerName = "ForegroundParticles";
-					gameObject.particleSystem.startColor = GD.GetPaintColor(this.paintType);
-					UnityEngine.Object.Destroy(gameObject, gameObject.particleSystem.startLifetime);
+					GameObject sign = UnityEngine.Object.Instantiate(this.signEffect, hit.point, this.signEffect.transform.localRotation) as GameObject;
+					sign.renderer.sortingLayerName = "ForegroundParticles";
+					sign.particleSystem.startColor = GD.GetPaintColor(this.paintType);
+					UnityEngine.Object.Destroy(sign, sign.particleSystem.startLifetime);
 				}
 			}
 		}
@@ -162,27 +162,25 @@ public class PaintSpawner : GameActor
 		if (this.elapsedTime >= this.dropSpawnDelay && this.availableSlots.Count != 0)
 		{
 			this.elapsedTime = 0f;
-			int num = UnityEngine.Random.Range(0, this.availableSlots.Count);
-			int num2 = this.availableSlots[num];
-			Vector3 vector2 = base.transform.position + this.offset.normalized * ((float)num2 * ((this.stepDist != 0f) ? this.stepDist : GD.DefaultPaintSpawnerStep));
-			RaycastHit raycastHit2;
-			if (Physics.Raycast(vector2, Vector3.up, out raycastHit2, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
+			int slot = this.availableSlots[UnityEngine.Random.Range(0, this.availableSlots.Count)];
+			Vector3 slotPosition = base.transform.position + this.offset.normalized * (slot * ((this.stepDist != 0f) ? this.stepDist : GD.DefaultPaintSpawnerStep));
+			RaycastHit hit;
+			if (Physics.Raycast(slotPosition, Vector3.up, out hit, this.rayDist, GameManager.LAYERMASK_COLLISIONS))
 			{
-				if (this.paintType == PaintBullet.PaintType.Water || GameManager.Instance.GetPaintType(raycastHit2.point, 0.5f, 0.5f) == this.paintType)
+				if (this.paintType == PaintBullet.PaintType.Water || GameManager.Instance.GetPaintType(hit.point, 0.5f, 0.5f) == this.paintType)
 				{
 					// The slot is taken out until its drop splashes, so a slot never has two drops
 					// in flight.
-					this.availableSlots.Remove(num2);
-					GameObject gameObject2 = UnityEngine.Object.Instantiate(this.signEffect, raycastHit2.point, this.signEffect.transform.localRotation) as GameObject;
-					gameObject2.renderer.sortingLayerName = "ForegroundParticles";
-					gameObject2.particleSystem.startColor = GD.GetPaintColor(this.paintType);
-					UnityEngine.Object.Destroy(gameObject2, gameObject2.particleSystem.startLifetime);
-					GameObject gameObject3 = (GameObject)UnityEngine.Object.Instantiate(GD.PrefabPaintBullet, raycastHit2.point, Quaternion.identity);
-					PaintBullet component = gameObject3.GetComponent<PaintBullet>();
-					component.BulletPaintType = this.paintType;
-					component.DropId = num2;
-					component.GravityDelay = 1f;
-					component.Splash += new PaintBullet.OnSplash(this.OnDropSplash);
+					this.availableSlots.Remove(slot);
+					GameObject sign = UnityEngine.Object.Instantiate(this.signEffect, hit.point, this.signEffect.transform.localRotation) as GameObject;
+					sign.renderer.sortingLayerName = "ForegroundParticles";
+					sign.particleSystem.startColor = GD.GetPaintColor(this.paintType);
+					UnityEngine.Object.Destroy(sign, sign.particleSystem.startLifetime);
+					PaintBullet drop = ((GameObject)UnityEngine.Object.Instantiate(GD.PrefabPaintBullet, hit.point, Quaternion.identity)).GetComponent<PaintBullet>();
+					drop.BulletPaintType = this.paintType;
+					drop.DropId = slot;
+					drop.GravityDelay = 1f;
+					drop.Splash += this.OnDropSplash;
 				}
 			}
 		}
