@@ -84,7 +84,7 @@ public class Fire : GameActor
 
 	private void OnTriggerEnter(Collider col)
 	{
-		if (base.particleSystem.enableEmission && col.tag == "PaintBullet" && col.GetComponent<PaintBullet>().BulletPaintType != PaintBullet.PaintType.StickyPaint)
+		if (base.particleSystem.enableEmission && col.tag == "PaintBullet" && col.GetComponent<PaintBullet>().BulletPaintType != FlammablePaint)
 		{
 			this.Stop();
 		}
