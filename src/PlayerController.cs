@@ -1130,7 +1130,7 @@ public class PlayerController : GameActor
 	{
 		// A ground collider that was disabled (for example a paint surface removed) clears the
 		// ground paint.
-		bool disabledGroundCol = (bool)groundCollider && !groundCollider.enabled;
+		bool disabledGroundCol = groundCollider && !groundCollider.enabled;
 		if(disabledGroundCol)
 			paint_Ground = PaintBullet.PaintType.None;
 		
@@ -1342,7 +1342,7 @@ public class PlayerController : GameActor
 			onDownWallCheck = colRaycastMiddle || colRaycastTop || colRaycastBottom;
 		}
 		
-		bool disabledWallColState = (bool)wallCollider && !wallCollider.enabled;
+		bool disabledWallColState = wallCollider && !wallCollider.enabled;
 		if(disabledWallColState)
 		{
 			paint_Wall = PaintBullet.PaintType.None;
@@ -1572,7 +1572,7 @@ public class PlayerController : GameActor
 		// The hit used prefers the middle cast, then the left, then the right.
 		hit = onCeilMl ? hit : (onCeilL ? hitMl : hit2);
 		
-		bool disabledCeilCol = (bool)ceilingCollider && !ceilingCollider.enabled;
+		bool disabledCeilCol = ceilingCollider && !ceilingCollider.enabled;
 		if(disabledCeilCol)
 			paint_Plafond = PaintBullet.PaintType.None;
 		
@@ -1806,7 +1806,7 @@ public class PlayerController : GameActor
 			return;
 		
 		// With a target, the gun points straight at it instead of along the raw aim.
-		Vector3 theAimDirection = (bool)aimingAssistCollider ? (aimingAssistCollider.transform.position - GunPivot).normalized : aimDirection;
+		Vector3 theAimDirection = aimingAssistCollider ? (aimingAssistCollider.transform.position - GunPivot).normalized : aimDirection;
 		float angle = Vector3.Angle(Vector3.up, theAimDirection);
 		// Vector3.Angle gives 0 to 180 with no sign; the x sign chooses which way to rotate.
 		gunObject.transform.rotation = theAimDirection.x <= 0 ? Quaternion.AngleAxis(angle + 90, Vector3.forward) :
