@@ -323,7 +323,7 @@ public class PlayerController : GameActor
 	/// Looks up the pivot on the active sprite, because each pose sprite carries its own GunPivot
 	/// child.
 	/// </summary>
-	public Vector3 GunPivot { get { return CurrentSprite.transform.FindChild("GunPivot").transform.position; } }
+	public Vector3 GunPivot { get { return CurrentSprite.transform.FindChild("GunPivot").position; } }
 	public SauceMachine TheSauceMachine { get { return GetComponent<SauceMachine>(); } }
 	public Vector3 GunProjectileAnchor { get { return gunProjectileAnchor; } }
 	public Collider AimingAssistCollider { get { return aimingAssistCollider; } set { aimingAssistCollider = value; } }
@@ -642,7 +642,7 @@ public class PlayerController : GameActor
 			// On a wall the sprite faces away from it, whatever the input is.
 			transform.localScale = new Vector3(-onWall, 1, 1);
 		}
-		else if(Mathf.Abs(leftJoystickAxis.x) != 0)
+		else if(leftJoystickAxis.x != 0)
 		{
 			transform.localScale = new Vector3(Mathf.Sign(leftJoystickAxis.x), 1, 1);
 		}
@@ -869,8 +869,7 @@ public class PlayerController : GameActor
 				}
 				else if(noStickElapsedTime < noStickDelay)
 				{
-					bool stuck = wallBottomStick;
-					if(!stuck)
+					if(!wallBottomStick)
 						_velocity.y = 0f;
 					else
 					{
@@ -1256,17 +1255,17 @@ public class PlayerController : GameActor
 		if(State == PlayerState.StuckToCeiling && noStickElapsedTime < noStickDelay)
 			return;
 		
-		bool disabledWallCol = false;
+		bool wallPaintGone = false;
 		
 		if(State == PlayerState.StuckToWall)
 		{
-			// A stuck player whose wall paint is gone drops at once; disabledWallCol then lets the
+			// A stuck player whose wall paint is gone drops at once; wallPaintGone then lets the
 			// release test below let go.
 			PaintBullet.PaintType ptWall = GameManager.Instance.GetPaintType(onWall == 1 ? BoxMiddleLeft : BoxMiddleRight, 0.25f, collider.bounds.size.y);
 			if(ptWall == PaintBullet.PaintType.None)
 			{
 				State = PlayerState.Falling;
-				disabledWallCol = true;
+				wallPaintGone = true;
 				paint_Wall = ptWall;
 			}
 		}
@@ -1309,7 +1308,7 @@ public class PlayerController : GameActor
 		else raycastHit = hitBottom;
 		
 		bool onWallCheck = colRaycastMiddle || colRaycastTop || colRaycastBottom;
-		bool onDownWallCheck = false;
+		bool onLeftWallCheck = false;
 		
 		// The leftward casts are tried only when no wall is found on the right.
 		if(!onWallCheck)
@@ -1339,7 +1338,7 @@ public class PlayerController : GameActor
 				raycastHit = hitTop;
 			else raycastHit = hitBottom;
 			
-			onDownWallCheck = colRaycastMiddle || colRaycastTop || colRaycastBottom;
+			onLeftWallCheck = colRaycastMiddle || colRaycastTop || colRaycastBottom;
 		}
 		
 		bool disabledWallColState = wallCollider && !wallCollider.enabled;
@@ -1352,7 +1351,7 @@ public class PlayerController : GameActor
 		
 		if(State != PlayerState.StuckToWall)
 		{
-			if(onWallCheck || onDownWallCheck)
+			if(onWallCheck || onLeftWallCheck)
 			{
 				// How far the wall moved since last frame. A wall moving toward the player keeps
 				// the contact even with no input.
@@ -1373,7 +1372,7 @@ public class PlayerController : GameActor
 							!(onWallCheck && deltaX <= 0 && leftJoystickAxis.x == 0) && 
 								!(!onWallCheck && deltaX >= 0 && leftJoystickAxis.x == 0) && 
 									((onWallCheck && Velocity.x <= 0) || (!onWallCheck && Velocity.x >= 0)) &&
-										!(disabledWallCol))
+										!(wallPaintGone))
 					{
 						onWall = 0;
 						return;
@@ -1542,10 +1541,10 @@ public class PlayerController : GameActor
 		if(State == PlayerState.StuckToWall && noStickElapsedTime < noStickDelay)
 			return;
 		
-		RaycastHit hitMl = new RaycastHit();
+		RaycastHit hitL = new RaycastHit();
 		RaycastHit hitCheck = new RaycastHit();
 		RaycastHit hit = new RaycastHit();
-		RaycastHit hit2 = new RaycastHit();
+		RaycastHit hitR = new RaycastHit();
 		
 		// Upward casts from the bottom middle and both bottom corners, over the box height plus
 		// ceilingOffset plus 1. A corner is skipped on the side where a wall touches.
@@ -1555,22 +1554,22 @@ public class PlayerController : GameActor
 						&& !GameManager.Crossable(hit.collider) && !hit.collider.isTrigger;
 
 		bool onCeilR = onWall != -1 && Physics.SphereCast(
-					BoxBottomRight + Vector3.left * 0.25f, 0.25f, Vector3.up, out hit2,
+					BoxBottomRight + Vector3.left * 0.25f, 0.25f, Vector3.up, out hitR,
 					ceilingOffset + 1 + collider.bounds.size.y, GameManager.LAYERMASK_COLLISIONS)
-						&& !GameManager.Crossable(hit2.collider) && !hit2.collider.isTrigger
-						&& !Physics.SphereCast(new Vector3(BoxTopRight.x, hit2.point.y + 0.5f, 0), 0.5f, Vector3.down, out hitCheck,
+						&& !GameManager.Crossable(hitR.collider) && !hitR.collider.isTrigger
+						&& !Physics.SphereCast(new Vector3(BoxTopRight.x, hitR.point.y + 0.5f, 0), 0.5f, Vector3.down, out hitCheck,
 							 1f, GameManager.LAYERMASK_COLLISIONS);
 
 		bool onCeilL = onWall != 1 && Physics.SphereCast(
-					BoxBottomLeft + Vector3.right * 0.25f, 0.25f, Vector3.up, out hitMl,
+					BoxBottomLeft + Vector3.right * 0.25f, 0.25f, Vector3.up, out hitL,
 					ceilingOffset + 1 + collider.bounds.size.y, GameManager.LAYERMASK_COLLISIONS)
-						&& !GameManager.Crossable(hitMl.collider) && !hitMl.collider.isTrigger
-						&& !Physics.SphereCast(new Vector3(BoxTopLeft.x, hitMl.point.y + 0.5f, 0), 0.5f, Vector3.down, out hitCheck,
+						&& !GameManager.Crossable(hitL.collider) && !hitL.collider.isTrigger
+						&& !Physics.SphereCast(new Vector3(BoxTopLeft.x, hitL.point.y + 0.5f, 0), 0.5f, Vector3.down, out hitCheck,
 							 1f, GameManager.LAYERMASK_COLLISIONS);
 		
 		bool onCeil = onCeilMl || onCeilL || onCeilR;
 		// The hit used prefers the middle cast, then the left, then the right.
-		hit = onCeilMl ? hit : (onCeilL ? hitMl : hit2);
+		hit = onCeilMl ? hit : (onCeilL ? hitL : hitR);
 		
 		bool disabledCeilCol = ceilingCollider && !ceilingCollider.enabled;
 		if(disabledCeilCol)
@@ -1606,7 +1605,7 @@ public class PlayerController : GameActor
 					paintChecked = true;
 					// A wall-stuck player never sticks here from paint alone; the StuckToWall
 					// branch below handles that case.
-					stick = State != PlayerState.StuckToWall ? paint_Plafond == PaintBullet.PaintType.StickyPaint : false;
+					stick = State != PlayerState.StuckToWall && paint_Plafond == PaintBullet.PaintType.StickyPaint;
 				}
 			}
 			
@@ -1699,21 +1698,21 @@ public class PlayerController : GameActor
 						
 						// Left and right stick flags gate sideways movement along the ceiling;
 						// missing paint is painted on demand when B is held with horizontal input.
-						pos = new Vector3((BoxTopLeft.x + 0.25f), hitMl.point.y, 0);
+						pos = new Vector3((BoxTopLeft.x + 0.25f), hitL.point.y, 0);
 						pt = GameManager.Instance.GetPaintType(pos, 0.5f, 0.5f);					
 						ceilingLeftStick = pt == PaintBullet.PaintType.StickyPaint;
 						
-						if(!ceilingLeftStick && shootButtonActive && hitMl.collider && hitMl.collider.tag != "NoPaint")
+						if(!ceilingLeftStick && shootButtonActive && hitL.collider && hitL.collider.tag != "NoPaint")
 						{
 							GameManager.Instance.PaintSpot(pos, PaintBullet.PaintType.StickyPaint);
 							ceilingLeftStick = GameManager.Instance.GetPaintType(pos, 0.5f, 0.5f) == PaintBullet.PaintType.StickyPaint;
 						}
 						
-						pos = new Vector3(BoxTopRight.x - 0.25f, hit2.point.y, 0);
+						pos = new Vector3(BoxTopRight.x - 0.25f, hitR.point.y, 0);
 						pt = GameManager.Instance.GetPaintType(pos, 0.5f, 0.5f);
 						ceilingRightStick = pt == PaintBullet.PaintType.StickyPaint;
 						
-						if(!ceilingRightStick && shootButtonActive && hit2.collider && hit2.collider.tag != "NoPaint")
+						if(!ceilingRightStick && shootButtonActive && hitR.collider && hitR.collider.tag != "NoPaint")
 						{
 							GameManager.Instance.PaintSpot(pos, PaintBullet.PaintType.StickyPaint);
 							ceilingRightStick = GameManager.Instance.GetPaintType(pos, 0.5f, 0.5f) == PaintBullet.PaintType.StickyPaint;
@@ -1862,12 +1861,11 @@ public class PlayerController : GameActor
 		
 		if(newAC)
 		{
-			bool test;
 			Vector3 aimToCenterColinear = (GunProjectileAnchor - newAC.bounds.center).normalized;
 			// Line of sight: casts from the target back toward the gun. For a target whose parent
 			// has a sphere collider, the cast starts outside that sphere so it does not hit
 			// itself. Any blocking hit drops the target.
-			if(test = Physics.SphereCast(newAC.transform.parent && newAC.transform.parent.GetComponent<SphereCollider>() ? newAC.bounds.center + aimToCenterColinear * newAC.transform.parent.GetComponent<SphereCollider>().radius : newAC.bounds.center, .25f, aimToCenterColinear, out RC_Hit,
+			if(Physics.SphereCast(newAC.transform.parent && newAC.transform.parent.GetComponent<SphereCollider>() ? newAC.bounds.center + aimToCenterColinear * newAC.transform.parent.GetComponent<SphereCollider>().radius : newAC.bounds.center, .25f, aimToCenterColinear, out RC_Hit,
 				newAC.transform.parent && newAC.transform.parent.GetComponent<SphereCollider>() ? 
 					(Vector3.Distance(GunProjectileAnchor, newAC.bounds.center) - newAC.transform.parent.GetComponent<SphereCollider>().radius) 
 					: Vector3.Distance(GunProjectileAnchor, newAC.bounds.center),
@@ -2323,11 +2321,11 @@ public class PlayerController : GameActor
 	
 		// Mucus particles take the color of the mucus being left, when one is set.
 		if(currentMucus)
-			particle.particleSystem.startColor = currentMucus.particleSystem.startColor;
+			particle.startColor = currentMucus.particleSystem.startColor;
 	
 		Destroy(particle.gameObject, particle.duration + particle.startLifetime + .1f);
 		
-		return particle.particleSystem;
+		return particle;
 	}
 	
 	public ParticleSystem PlayWaterGeyserParticles()
@@ -2338,7 +2336,7 @@ public class PlayerController : GameActor
 	
 		Destroy(particle.gameObject, particle.duration + particle.startLifetime + .1f);
 		
-		return particle.particleSystem;
+		return particle;
 	}
 	
 	public void PlayGunParticles(PaintBullet.PaintType paintType)
