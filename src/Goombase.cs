@@ -260,12 +260,11 @@ public class Goombase : GameActor
 			}
 			
 			// Check walls
-			bool right = false;
 			bool left = false;
 
 			// The left wall is tested only when there is no right wall, so hit always belongs to
 			// the wall that was found.
-			right = Physics.Raycast(collider.bounds.center, Vector3.right, out hit, collider.bounds.extents.x + .5f, GameManager.LAYERMASK_COLLISIONS);
+			bool right = Physics.Raycast(collider.bounds.center, Vector3.right, out hit, collider.bounds.extents.x + .5f, GameManager.LAYERMASK_COLLISIONS);
 
 			if (!right)
 				left = Physics.Raycast(collider.bounds.center, Vector3.left, out hit, collider.bounds.extents.x + .5f, GameManager.LAYERMASK_COLLISIONS);
@@ -537,8 +536,8 @@ public class Goombase : GameActor
 
 		if (paintGround != PaintBullet.PaintType.None)
 		{
-			ParticleSystem go = GD.FeedbackData.GoomGallopPaint.Play(transform.position, transform.parent);
-			go.startColor = GD.GetPaintColor(paintGround);
+			ParticleSystem particles = GD.FeedbackData.GoomGallopPaint.Play(transform.position, transform.parent);
+			particles.startColor = GD.GetPaintColor(paintGround);
 		}
 		else
 			GD.FeedbackData.GoomGallop.Play(transform.position, transform.parent);
@@ -546,11 +545,11 @@ public class Goombase : GameActor
 
 	void PlayPaintParticles(Vector3 position, PaintBullet.PaintType paintType)
 	{
-		ParticleSystem go = (Instantiate(GD.ParticlesPlayerLandPaint, position, Quaternion.identity) as GameObject).particleSystem;
-		go.startColor = GD.GetPaintColor(paintType);
-		go.renderer.sortingLayerName = "ForegroundParticles";
+		ParticleSystem particles = (Instantiate(GD.ParticlesPlayerLandPaint, position, Quaternion.identity) as GameObject).particleSystem;
+		particles.startColor = GD.GetPaintColor(paintType);
+		particles.renderer.sortingLayerName = "ForegroundParticles";
 		// The particles are destroyed once the system and its last particle have finished, plus a
 		// 0.1 second margin.
-		Destroy(go.gameObject, go.duration + go.startLifetime + .1f);
+		Destroy(particles.gameObject, particles.duration + particles.startLifetime + .1f);
 	}
 }

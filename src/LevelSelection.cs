@@ -59,8 +59,8 @@ public class LevelSelection : MonoBehaviour
 		victims = new List<GameObject>();
 		// A missing "Version" key reads as 0, so a first run with version 1 wipes and rebuilds all
 		// saved progress.
-		int PVersion = PlayerPrefs.GetInt ("Version");
-		if (PVersion != version)
+		int savedVersion = PlayerPrefs.GetInt ("Version");
+		if (savedVersion != version)
 			ResetScore ();
 		else
 			UpdateLevelInfos ();

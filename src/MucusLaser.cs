@@ -14,15 +14,15 @@ public class MucusLaser : GameActor
 	protected override void Start ()
 	{
 		base.Start ();
-		RaycastHit result;
-		Physics.Raycast (transform.position, Vector3.up, out result, 500, GameManager.LAYERMASK_COLLISIONS);
-		RaycastHit result2;
-		Physics.Raycast (transform.position, Vector3.down, out result2, 500, GameManager.LAYERMASK_COLLISIONS);
+		RaycastHit ceilingHit;
+		Physics.Raycast (transform.position, Vector3.up, out ceilingHit, 500, GameManager.LAYERMASK_COLLISIONS);
+		RaycastHit floorHit;
+		Physics.Raycast (transform.position, Vector3.down, out floorHit, 500, GameManager.LAYERMASK_COLLISIONS);
 		// Resized only if both rays hit within 500 units; otherwise the authored size is kept.
-		if (result.collider && result2.collider) {
-			transform.position = result2.point;
+		if (ceilingHit.collider && floorHit.collider) {
+			transform.position = floorHit.point;
 			// Collider is based at the floor point and spans up to the ceiling point.
-			GetComponent<BoxCollider>().size = new Vector3 (collider.bounds.size.x, result.point.y - result2.point.y, 1);
+			GetComponent<BoxCollider>().size = new Vector3 (collider.bounds.size.x, ceilingHit.point.y - floorHit.point.y, 1);
 			GetComponent<BoxCollider>().center = Vector3.up * collider.bounds.size.y / 2;
 			GetComponent<LineRenderer>().SetPosition (1, Vector3.up * collider.bounds.size.y);
 		}

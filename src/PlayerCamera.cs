@@ -227,21 +227,18 @@ public class PlayerCamera : GameActor {
 	
 	void ClampPosition() {
 
-		Vector3 o;
-		Vector3 m;
-
 		// This is the half-extent of the view at the current depth. It is added to the constraint
 		// edges so the screen border, not the centre, stays inside them.
-		o = camera.projectionMatrix.inverse.MultiplyVector(new Vector3(-transform.position.z, -transform.position.z, 0));
+		Vector3 min = camera.projectionMatrix.inverse.MultiplyVector(new Vector3(-transform.position.z, -transform.position.z, 0));
 		if(constraintMin.x != 0)
-			o.x += constraintMin.x;
+			min.x += constraintMin.x;
 		if(constraintMin.y != 0)
-			o.y += constraintMin.y;
-		m = camera.projectionMatrix.inverse.MultiplyVector(new Vector3(transform.position.z, transform.position.z, 0));
-		m.x += constraintMax.x;
-		m.y += constraintMax.y;
-		posClampMin = new Vector2(o.x, o.y);
-		posClampMax = new Vector2(m.x, m.y);
+			min.y += constraintMin.y;
+		Vector3 max = camera.projectionMatrix.inverse.MultiplyVector(new Vector3(transform.position.z, transform.position.z, 0));
+		max.x += constraintMax.x;
+		max.y += constraintMax.y;
+		posClampMin = new Vector2(min.x, min.y);
+		posClampMax = new Vector2(max.x, max.y);
 
 		transform.position = new Vector3(Mathf.Clamp(transform.position.x, posClampMin.x, posClampMax.x),
 		                                 Mathf.Clamp(transform.position.y , posClampMin.y, posClampMax.y),

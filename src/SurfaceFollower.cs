@@ -156,12 +156,12 @@ public class SurfaceFollower : GameActor {
         // The main probe reaches half a unit past the wall offset. The corner probe starts a unit
         // past it. Example: with PositionOffset 0.25, the floor probe is 0.75 long. The corner
         // probe starts 1.25 below and 1.25 ahead and is 2.0 long.
-        float oFf = PositionOffset + .5f, secondOffset = PositionOffset + 1;
+        float probeLength = PositionOffset + .5f, secondOffset = PositionOffset + 1;
         RaycastHit hit;
         switch (anchor)
         {
             case FollowerAnchor.Bottom:
-                if (Physics.Raycast(transform.position, Vector3.down, out hit, oFf, GameManager.LAYERMASK_COLLISIONS))
+                if (Physics.Raycast(transform.position, Vector3.down, out hit, probeLength, GameManager.LAYERMASK_COLLISIONS))
                 {
                     // Refresh the contact each frame while the surface is under the follower.
                     HitInfos = hit;
@@ -222,7 +222,7 @@ public class SurfaceFollower : GameActor {
                         // points back against the travel direction, so it can hit the outer face
                         // of the ledge just left; a ledge too thin for it to reach is not wrapped.
                         bool ledge = Physics.Raycast(transform.position + (Vector3.down + direction) * secondOffset,
-                            Vector3.left * direction.x, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
+                            Vector3.left * direction.x, out hit, secondOffset + probeLength, GameManager.LAYERMASK_COLLISIONS);
                         // Wrap only once the snapped position would not lie ahead of the follower.
                         // Example: moving right with offset 0.25 and a ledge face at x 4.0, the
                         // target x is 4.25. At x 4.3 the sign is -1, so the follower wraps; at x
@@ -247,7 +247,7 @@ public class SurfaceFollower : GameActor {
                 }
                 break;
             case FollowerAnchor.Top:
-                if (Physics.Raycast(transform.position, Vector3.up, out hit, oFf, GameManager.LAYERMASK_COLLISIONS))
+                if (Physics.Raycast(transform.position, Vector3.up, out hit, probeLength, GameManager.LAYERMASK_COLLISIONS))
                 {
                     HitInfos = hit;
                     directionChanged = false;
@@ -301,7 +301,7 @@ public class SurfaceFollower : GameActor {
                         // Same edge wrap as for floors, mirrored: the cast starts above and ahead
                         // and the follower heads up the ledge face.
                         bool ledge = Physics.Raycast(transform.position + (Vector3.up + direction) * secondOffset,
-                            Vector3.left * direction.x, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
+                            Vector3.left * direction.x, out hit, secondOffset + probeLength, GameManager.LAYERMASK_COLLISIONS);
                         if (ledge && (Mathf.Sign(hit.point.x + PositionOffset * direction.x - transform.position.x) != direction.x))
                         {
                             transform.position = new Vector3(hit.point.x + PositionOffset * direction.x,
@@ -317,7 +317,7 @@ public class SurfaceFollower : GameActor {
                 }
                 break;
             case FollowerAnchor.Left:
-                if (Physics.Raycast(transform.position, Vector3.left, out hit, oFf, GameManager.LAYERMASK_COLLISIONS))
+                if (Physics.Raycast(transform.position, Vector3.left, out hit, probeLength, GameManager.LAYERMASK_COLLISIONS))
                 {
                     HitInfos = hit;
                     directionChanged = false;
@@ -367,7 +367,7 @@ public class SurfaceFollower : GameActor {
                         // Same edge wrap for walls. The cast starts beside and ahead of the
                         // follower and points back vertically against the travel direction.
                         bool ledge = Physics.Raycast(transform.position + (Vector3.left + direction) * secondOffset,
-                            Vector3.down * direction.y, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
+                            Vector3.down * direction.y, out hit, secondOffset + probeLength, GameManager.LAYERMASK_COLLISIONS);
                         if (ledge && (Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
                         {
                             transform.position = new Vector3(transform.position.x,
@@ -386,7 +386,7 @@ public class SurfaceFollower : GameActor {
                 }
                 break;
             case FollowerAnchor.Right:
-                if (Physics.Raycast(transform.position, Vector3.right, out hit, oFf, GameManager.LAYERMASK_COLLISIONS))
+                if (Physics.Raycast(transform.position, Vector3.right, out hit, probeLength, GameManager.LAYERMASK_COLLISIONS))
                 {
                     HitInfos = hit;
                     directionChanged = false;
@@ -433,7 +433,7 @@ public class SurfaceFollower : GameActor {
                     if (!directionChanged)
                     {
                         bool ledge = Physics.Raycast(transform.position + (Vector3.right + direction) * secondOffset,
-                            Vector3.down * direction.y, out hit, secondOffset + oFf, GameManager.LAYERMASK_COLLISIONS);
+                            Vector3.down * direction.y, out hit, secondOffset + probeLength, GameManager.LAYERMASK_COLLISIONS);
                         if (ledge && (Mathf.Sign(hit.point.y + PositionOffset * direction.y - transform.position.y) != direction.y))
                         {
                             transform.position = new Vector3(transform.position.x,
