@@ -42,8 +42,7 @@ public class LevelEnd : MonoBehaviour {
 		// The saved string ends with "_", so the last split entry is empty and Length - 1 is the
 		// victim count; e.g. "y_n_" gives 3 entries and 2 victims.
 		victims = scoreString.Split('_');
-		// 80 and 10 match the icon size and spacing in VictimeManager.
-		iconAreaWidth = (80 + 10) * (victims.Length - 1);
+		iconAreaWidth = (VictimeManager.IconSize + VictimeManager.IconSpace) * (victims.Length - 1);
 
 		fireWork.renderer.sortingLayerName = "ForegroundParticles2";
 
@@ -60,7 +59,7 @@ public class LevelEnd : MonoBehaviour {
 		// Slots are numbered from 1, so one fewer slot than fits is made, and each is used at most
 		// once.
 		for( int i = 1; i < slotCount; ++i){
-			availableSlots.Add ((float)i);
+			availableSlots.Add (i);
 		}
 
 		// No next level after the last level, so its button is hidden.
@@ -108,8 +107,8 @@ public class LevelEnd : MonoBehaviour {
 			Instantiate(victimObject, Camera.main.ViewportToWorldPoint (new Vector3(0.2f, 0.5f, -Camera.main.transform.position.z)) + Vector3.right * victimStep * (availableSlots[index] - 0.5f),
 				Quaternion.AngleAxis(Random.Range(0,2) * 180, Vector3.up));
 			availableSlots.RemoveAt(index);
-			scoreTxt.text = (int)(revealedCount / (float)(victims.Length - 1) * 100f) + "%";
-			GameManager.Instance.gameData.SoundData.VictimPop.ForceSetup (audio, (float)revealedCount / (victims.Length - 1));
+			scoreTxt.text = (int)(revealedCount / (victims.Length - 1) * 100f) + "%";
+			GameManager.Instance.gameData.SoundData.VictimPop.ForceSetup (audio, revealedCount / (victims.Length - 1));
 		}
 
 		//display the ending message at the good moment
@@ -138,12 +137,12 @@ public class LevelEnd : MonoBehaviour {
 		float iconAreaStartY = Camera.main.pixelRect.yMin + iconsYPos * Camera.main.pixelHeight;
 		
 		Rect iconRect;
-		GUI.BeginGroup(new Rect(iconAreaStartX, iconAreaStartY, iconAreaWidth, 80));
+		GUI.BeginGroup(new Rect(iconAreaStartX, iconAreaStartY, iconAreaWidth, VictimeManager.IconSize));
 		
 		int rescued = 0;
 		for(int i = 0; i < victims.Length - 1; ++i) {
 			rescued += victims[i] == "y" ? 1 : 0;
-			iconRect = new Rect(i * (80 + 10), 0, 80, 80);
+			iconRect = new Rect(i * (VictimeManager.IconSize + VictimeManager.IconSpace), 0, VictimeManager.IconSize, VictimeManager.IconSize);
 			// An icon fills in only once the rescued victims up to it have been revealed.
 			GUI.Label(iconRect, victims[i] == "y" && rescued <= revealedCount ? plainIcon : emptyIcon);
 		}

@@ -181,10 +181,9 @@ public class PaintBullet : Projectile
 		Vector3 dir = transform.position - prevPosition;
 		RaycastHit hit;
 		if (Physics.SphereCast (prevPosition, 0.25f, dir.normalized, out hit, dir.magnitude, GameManager.LAYERMASK_COLLISIONS)) {
-			Vector3 colPoint = Vector3.zero;
 			bool thin = hit.collider.tag == "Grid" || hit.collider.gameObject.layer == LayerMask.NameToLayer("CrossableCols");
 			PlayImpactFx (hit.point, hit.collider.transform, thin);
-			colPoint = hit.point;
+			Vector3 colPoint = hit.point;
 			// Thin surfaces are painted on first contact only; while already passing through,
 			// Update does the painting.
 			if (!inverted || !thin) {

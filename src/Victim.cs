@@ -89,7 +89,6 @@ public class Victim : GameActor
 		{
 			elapsedTime = 0;
 			if (!AlreadySaved && Random.Range(0f, 1) <= screamProbability){
-				GetComponent<Animator>().Play(inMenu ? "Talk" : "Scream");
 				if (inMenu)
 					GetComponent<Animator>().Play ("Talk");
 				else {

@@ -30,7 +30,6 @@ public class VictimeManager : GameActor
 		currentRescued = -1;
 		flickingElapsedTime = 0f;
 		elapsedTime = 0f;
-		flickingElapsedTime = 0f;
 	}
 
 	protected override void Start ()
