@@ -25,7 +25,7 @@ public class TweenLine : MonoBehaviour {
 			
 			// Only the first tween of the parent component is rebuilt, keeping its timing settings
 			// but with the new target.
-			hot.generatedTweeners[0].ResetAndChangeParms(TweenType.Normal, hot.tweenDatas[0].duration, parms);
+			hot.generatedTweeners[0].ResetAndChangeParms(TweenType.To, hot.tweenDatas[0].duration, parms);
 		}
 	}
 

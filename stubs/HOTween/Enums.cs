@@ -16,11 +16,10 @@ namespace Holoville.HOTween
 		TimeScaleIndependentUpdate	// ignores Time.timeScale
 	}
 
-	/// <summary>Both tween from the target's current values towards the given ones.</summary>
+	/// <summary>To tweens from the target's current values towards the given ones.</summary>
 	public enum TweenType
 	{
-		To,
-		Normal
+		To
 	}
 
 	/// <summary>The easing curves the game and its scenes use.</summary>

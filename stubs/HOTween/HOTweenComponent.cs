@@ -41,7 +41,7 @@ public class HOTweenComponent : MonoBehaviour
 				.UpdateType(data.updateType)
 				.Ease(data.easeType)
 				.AutoKill(data.autoKill);
-			generatedTweeners.Add(HOTween.To(data.target ? (object)data.target : transform, data.duration, parms));
+			generatedTweeners.Add(HOTween.To(data.target ? data.target : transform, data.duration, parms));
 		}
 	}
 }
